@@ -1,0 +1,14 @@
+using PlayerData;
+using UnityEngine;
+using TDTK;
+
+namespace SA2
+{
+	/// <summary>
+	/// Adds nothing to TrialMgr, so all behaviour is inherited.
+	/// </summary>
+	public class FightMgr : TrialMgr
+    {
+		
+    }
+}

@@ -1,0 +1,10 @@
+namespace SA2
+{
+    /// <summary>
+    /// Same lookup as player actions, kept as a separate table.
+    /// </summary>
+    public class SDataMonsterActionMgr : SDataActionMgr
+    {
+
+    }
+}
