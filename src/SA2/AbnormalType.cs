@@ -96,6 +96,7 @@ namespace SA2
 {
 	public enum ComboType
 	{
+		NONE = -1,
 		Start,
 		Mid,
 		End

@@ -1,10 +1,7 @@
-using PlayerData;
 using UnityEngine;
 using System.Xml.Serialization;
-using Global;
 using SA2;
 using UnityEngine.SceneManagement;
-using DungeonFlow;
 
 namespace SA2
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerData;
 
 namespace SA2
 {

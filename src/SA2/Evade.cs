@@ -30,9 +30,9 @@ namespace SA2
 
             stateName = string.Empty;
             Direction dir = evadeDirection;
-            // NONE picks a random direction. The range starts at 1 so that NONE itself is skipped,
-            // which assumes NONE is the first enum value.
-            if ( evadeDirection == Direction.NONE )
+            // None picks a random direction. The range starts at 1 so that None itself is skipped,
+            // which assumes None is the first enum value.
+            if ( evadeDirection == Direction.None )
             {
                 dir = (Direction)UnityEngine.Random.Range(1, System.Enum.GetNames(typeof(Direction)).Length);
             }

@@ -1,6 +1,4 @@
-using PlayerData;
 using UnityEngine;
-using TDTK;
 
 namespace SA2
 {

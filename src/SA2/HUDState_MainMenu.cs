@@ -1,12 +1,6 @@
 using InControl;
-using Player;
-using SA2.Base;
-using SA2.Common;
 using System.Collections.Generic;
-using SA2.Core;
-using Team;
 using UnityEngine;
-using XftWeapon;
 
 namespace SA2
 {
@@ -61,7 +55,7 @@ namespace SA2
 		{
 			// A reward is shown when the last play succeeded or dropped anything; otherwise the
 			// sale check runs right away.
-			if(Player.Player.Instance.PlayRecorder.succeeded || Player.Player.Instance.PlayRecorder.dicDrops.Count > 0)
+			if(Player.Instance.PlayRecorder.succeeded || Player.Instance.PlayRecorder.dicDrops.Count > 0)
 			{
 				m_hudMng.NextState("PopupConfirmReward");
 				m_bRewarded = true;
@@ -72,7 +66,7 @@ namespace SA2
 
 		void CheckDlcPurchased()
 		{
-			Dictionary<object, Player.ContentsMng.ContentInfo> dicInfo = Player.Player.Instance.ManagerContents.GetContentsDictionary(ContentType.Menu);
+			Dictionary<object, Player.ContentsMng.ContentInfo> dicInfo = Player.Instance.ManagerContents.GetContentsDictionary(ContentType.Menu);
 			if(dicInfo != null)
 			{
 				// All three menu entries must be present and unlocked to skip the sale; a missing
@@ -113,7 +107,7 @@ namespace SA2
 
 			OnChangedDevice(m_hudMng.m_bindControls.PlayerActions.LastInputType);
 
-			(m_hudMng as HudMainMenuMng).SetCurrency(Player.Player.Instance.Coin, Player.Player.Instance.Memoryshard);
+			(m_hudMng as HudMainMenuMng).SetCurrency(Player.Instance.Coin, Player.Instance.Memoryshard);
 
 			// After a reward popup, the sale check is deferred to the next time this state is
 			// enabled, so the reward popup is shown first and the sale follows it instead of both
@@ -245,14 +239,14 @@ namespace SA2
 		{
 			// The round count is written to player data before quest records and new-game contents
 			// are cleared and the data is saved.
-			Player.Player.Instance.VisableRounds++;
-			Player.Player.Instance.WritePlayerData();
+			Player.Instance.VisableRounds++;
+			Player.Instance.WritePlayerData();
 
-			Player.Player.Instance.ClearQuestRecord();
+			Player.Instance.ClearQuestRecord();
 
-			Player.Player.Instance.ClearNewGameContents();
+			Player.Instance.ClearNewGameContents();
 
-			Player.Player.Instance.SaveData();
+			Player.Instance.SaveData();
 
 			m_hudMng.m_fsmFadeInOut.SendEvent("Event_Out");
 

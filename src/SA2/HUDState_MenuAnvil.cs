@@ -720,9 +720,9 @@ namespace SA2
 			m_smplCritical.SetValuePer(AbilityCalculator.GetCriticalRate(ability2), AbilityCalculator.GetCriticalRate(ability));
 			m_smplStability.SetValue((int)AbilityCalculator.GetStability(data2, ability2), (int)AbilityCalculator.GetStability(data2, ability));
 			m_smplForce.SetValue((int)AbilityCalculator.GetForce(data2, ability2), (int)AbilityCalculator.GetForce(data2, ability));
-			// Element and abnormal power rows are filled only for the Effect1 slot. For other
+			// Element and abnormal power rows are filled only for the weapon slot. For other
 			// slots they are zeroed.
-			if (item.item_slot == ItemSlot.Effect1)
+			if (item.item_slot == ItemSlot.Weapons)
 			{
 				InventoryData equippedItem = Player.Instance.InvenMgr.GetEquippedItem(item.item_slot);
 				SDataItem data3 = SystemDataMgr.Instance.ItemMgr.Find(equippedItem.item_index);

@@ -198,7 +198,7 @@ namespace SA2
 
                 // Element and abnormal power are compared only for weapons. Every other slot shows
                 // those rows as zero, since power in this view comes only from the weapon entry.
-                if ((int)item.item_slot == (int)ItemSlot.Weapon)
+                if ((int)item.item_slot == (int)ItemSlot.Weapons)
                 {
                     int _invenSNEq = Player.Instance.InvenMgr.GetEquippedItem((ItemSlot)item.item_slot).item_index;
 
@@ -454,9 +454,9 @@ namespace SA2
                     m_dicItemBox.Add(m_listInvenData[j].inven_sn, _newItem);
 
                     _newItem.Init(m_listInvenData[j]);
-                    // Only the SuiteMount tab marks its first box as selected when the list is
-                    // built.
-                    if (m_equipTab == (int)ItemSlot.SuiteMount && j == 0)
+                    // Only the Consumable tab, the last one, where nothing is equipped, marks its
+                    // first box as selected when the list is built.
+                    if (m_equipTab == (int)ItemSlot.Consumable && j == 0)
                         _newItem.SetSelect(true);
                 }
             }
@@ -770,9 +770,9 @@ namespace SA2
         void LeftMenu()
         {
             m_equipTab--;
-            // Tabs wrap around between slot 0 and ItemSlot.SuiteMount, which assumes the slot
+            // Tabs wrap around between slot 0 and ItemSlot.Consumable, which assumes the slot
             // values in between are contiguous.
-            if (m_equipTab < 0) m_equipTab = (int)ItemSlot.SuiteMount;
+            if (m_equipTab < 0) m_equipTab = (int)ItemSlot.Consumable;
 
             CreateItemBox();
 
@@ -799,8 +799,8 @@ namespace SA2
         void RightMenu()
         {
             m_equipTab++;
-            // Wraps back to slot 0 after SuiteMount.
-            if (m_equipTab > (int)ItemSlot.SuiteMount) m_equipTab = 0;
+            // Wraps back to slot 0 after Consumable.
+            if (m_equipTab > (int)ItemSlot.Consumable) m_equipTab = 0;
 
             CreateItemBox();
 

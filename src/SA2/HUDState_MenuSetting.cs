@@ -1601,7 +1601,7 @@ namespace SA2
                 {
                     for (int i = 0; i < items.Count; i++)
                     {
-                        ulong generateID = Player.Instance.InvenMgr.Generate(items[i].index, items[i].count);
+                        long generateID = Player.Instance.InvenMgr.Generate(items[i].index, items[i].count);
                         // A generated ID of 0 means the item was not created. This is only logged,
                         // and the loop moves on to the remaining items.
                         if (generateID == 0)

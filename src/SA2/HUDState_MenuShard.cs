@@ -1,5 +1,4 @@
 namespace SA2 {
-	using Animus.SequencerEx;
 	using InControl;
 	using System;
 	using System.Collections.Generic;
@@ -743,9 +742,9 @@ namespace SA2 {
 
 
 			// Slot이 장착 슬롯 일경우만 Elemental이나 Abnormal의 특수 어빌리티 있음..
-			if ( item.item_slot == ItemSlot.Chip )
+			if ( item.item_slot == ItemSlot.Weapons )
 			{
-				// Assumes something is already equipped in the chip slot; a null here would fail
+				// Assumes something is already equipped in the weapon slot; a null here would fail
 				// on item_index.
 				var _equipData	= Player.Instance.InvenMgr.GetEquippedItem( item.item_slot );
 				var _data		= SystemDataMgr.Instance.ItemMgr.Find( _equipData.item_index, false );

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SA2.Core;
-using ResourceDatabaseCommon;
 using InControl;
 
 namespace SA2

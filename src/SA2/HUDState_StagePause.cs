@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using InControl;
-using Message;
 
 namespace SA2
 {

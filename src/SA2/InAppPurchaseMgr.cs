@@ -7,7 +7,6 @@ using GooglePurchaseTemplate = SA.Android.InAppPurchases.GooglePurchaseTemplate;
 using BillingResult = SA.Android.InAppPurchases.BillingResult;
 using SA.Android.InAppPurchases;
 using SA.iOS.StoreKit;
-using FN.MiniJSON;
 
 namespace SA2
 {

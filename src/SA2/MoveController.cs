@@ -69,9 +69,9 @@ namespace SA2
 		{
 			get
 			{
-				// Only values strictly between None and Max count as a weapon type. Anything else
+				// Only values strictly between None and MaxWeapon count as a weapon type. Anything else
 				// returns None.
-				if (weaponData != null && weaponData.Type > ItemType.None && weaponData.Type < ItemType.Max)
+				if (weaponData != null && weaponData.Type > ItemType.None && weaponData.Type < ItemType.MaxWeapon)
 				{
 					return weaponData.Type;
 				}

@@ -156,7 +156,7 @@ namespace SA2
             // Player names count from 1. Slot 0 gives Player_1.
             string player_name = Util.AppendString("Player_", spawner_index + 1);
             
-            this.LocalPlayerSpawner.SetPlayerInfo(true, team_type, this.playerLevel, player_name);
+            this.LocalPlayerSpawner.SetPlayerInfo(true, team_type, this.playerLevel, player_name, Player.Instance.InvenMgr.GetEquippedItems());
 
             this.CreateGame();
 
@@ -188,7 +188,7 @@ namespace SA2
             }
 
             PlayerSpawner spawner = this.playerSpawners[spawner_index];
-            spawner.SetPlayerInfo(false, team_type, lv, name);
+            spawner.SetPlayerInfo(false, team_type, lv, name, null);
 
             // Each slot holds only one spawn. A second RPC for a slot that is already filled is
             // logged and dropped.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using ClientCommon;
 
 namespace SA2
 {
@@ -490,9 +489,9 @@ namespace SA2
         void CheckInvalidDlcContents()
         {
             var dic = m_mngContents.GetContentsDictionary(ContentType.Menu);
-            if (dic != null && dic.ContainsKey((int)MenuType.DLC2) && dic.ContainsKey((int)MenuType.DLC1) && dic.ContainsKey((int)MenuType.DLC3))
+            if (dic != null && dic.ContainsKey((int)MenuType.DLC1))
             {
-                if (dic[(int)MenuType.DLC2].locked == false && dic[(int)MenuType.DLC1].locked == false && dic[(int)MenuType.DLC3].locked == false)
+                if (dic[(int)MenuType.DLC1].locked == false)
                 {
                     UnityEngine.Debug.Log("============================ Check Item Confirm ====");
 
@@ -969,7 +968,7 @@ namespace SA2
 
             void Init()
             {
-                for (int i = 0; i < (int)ContentType.End_Count; ++i)
+                for (int i = 0; i < (int)ContentType.MAX; ++i)
                 {
                     if (m_dicContents.ContainsKey((ContentType)i) == false)
                     {
@@ -986,9 +985,8 @@ namespace SA2
                     dic.Add(i, info);
                 }
 
-                m_dicContents[ContentType.Menu][(int)MenuType.Quest_Main].locked = false;
-                m_dicContents[ContentType.Menu][(int)MenuType.Quest_Main_Level1].locked = false;
-                m_dicContents[ContentType.Menu][(int)MenuType.Code].locked = false;
+                m_dicContents[ContentType.Menu][(int)MenuType.Main].locked = false;
+                m_dicContents[ContentType.Menu][(int)MenuType.Setting].locked = false;
 
                 // Init quest successed
                 var info2 = new ContentInfo(ContentType.Quest, false, "1");

@@ -38,7 +38,7 @@ namespace SA2
             playerData = SystemDataMgr.Instance.PlayerMgr.Find(level);
             // When the core is running, slots come from the passed equipment list; otherwise the
             // current slot fields are wrapped into a six-entry list instead.
-            if (GameCore.IsInitialized == true)
+            if (GameCore.IsInitialized == true && equips != null)
             {
                 equipments = equips;
                 // Every slot is zeroed first so a slot with no matching item stays 0 rather than

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SA2;
-using Photon;
 
 namespace SA2
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TNActionHandler;
 
 namespace SA2
 { 

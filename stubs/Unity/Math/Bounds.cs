@@ -1,0 +1,18 @@
+// Stand-in for Unity's Bounds: an axis-aligned box by centre and size (renderers and colliders report one).
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 extents { get { return size * 0.5f; } }
+        public Vector3 max { get { return center + extents; } }
+    }
+}

@@ -1,0 +1,225 @@
+// Stand-in for Unity's Animator: float, int and bool parameters by name and one current state per layer, switched at once by Play and CrossFade.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0
+    }
+
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public class Animator : Behaviour
+    {
+        // There are no clips: every state lasts this long and does not loop.
+        const float ClipLength = 1f;
+        const string BaseLayer = "Base Layer.";
+
+        static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
+
+        class LayerState
+        {
+            public int hash;
+            public string path;
+            public float time;
+        }
+
+        Dictionary<string, float> floats = new Dictionary<string, float>();
+        Dictionary<string, int> ints = new Dictionary<string, int>();
+        Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
+
+        public bool applyRootMotion { get; set; }
+
+        public AnimatorCullingMode cullingMode { get; set; }
+
+        public AnimatorUpdateMode updateMode { get; set; }
+
+        public float speed { get; set; } = 1f;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public bool isInitialized
+        {
+            get { return runtimeAnimatorController != null; }
+        }
+
+        // FNV-1a over the characters; the name is kept so a state played by hash still knows its name.
+        public static int StringToHash(string name)
+        {
+            uint h = 2166136261;
+            foreach (char c in name)
+            {
+                h = (h ^ c) * 16777619;
+            }
+            int hash = (int)h;
+            hashNames[hash] = name;
+            return hash;
+        }
+
+        public float GetFloat(string name)
+        {
+            float value;
+            floats.TryGetValue(name, out value);
+            return value;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            ints[name] = value;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Enter(FullPath(stateName, layer), layer, normalizedTime);
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            string name;
+            if (hashNames.TryGetValue(stateNameHash, out name))
+            {
+                Enter(FullPath(name, layer), layer, normalizedTime);
+            }
+            else
+            {
+                EnterHash(stateNameHash, null, layer, normalizedTime);
+            }
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
+        {
+            Play(stateName, layer, normalizedTimeOffset);
+        }
+
+        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
+        {
+            Play(stateHashName, layer, normalizedTimeOffset);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            LayerState state;
+            if (!layers.TryGetValue(layerIndex, out state))
+            {
+                return new AnimatorStateInfo(0, 0, ClipLength, 0f);
+            }
+            int shortHash = state.hash;
+            if (state.path != null)
+            {
+                shortHash = StringToHash(state.path.Substring(state.path.LastIndexOf('.') + 1));
+            }
+            return new AnimatorStateInfo(state.hash, shortHash, ClipLength, state.time);
+        }
+
+        public void Update(float deltaTime)
+        {
+            foreach (LayerState state in layers.Values)
+            {
+                state.time += deltaTime * speed / ClipLength;
+            }
+        }
+
+        // A copy made by Instantiate starts from no state of its own, as a freshly loaded animator does.
+        void Awake()
+        {
+            floats = new Dictionary<string, float>();
+            ints = new Dictionary<string, int>();
+            bools = new Dictionary<string, bool>();
+            layers = new Dictionary<int, LayerState>();
+        }
+
+        void Update()
+        {
+            Update(Time.deltaTime);
+        }
+
+        static string FullPath(string name, int layer)
+        {
+            if (layer <= 0 && !name.StartsWith(BaseLayer))
+            {
+                return BaseLayer + name;
+            }
+            return name;
+        }
+
+        void Enter(string path, int layer, float normalizedTime)
+        {
+            EnterHash(StringToHash(path), path, layer, normalizedTime);
+        }
+
+        // A time of -infinity keeps the time of a state that is already playing and starts any other at 0.
+        void EnterHash(int hash, string path, int layer, float normalizedTime)
+        {
+            if (layer < 0)
+            {
+                layer = 0;
+            }
+            LayerState state;
+            if (!layers.TryGetValue(layer, out state))
+            {
+                state = new LayerState();
+                layers[layer] = state;
+            }
+            bool same = state.hash == hash;
+            state.hash = hash;
+            state.path = path;
+            if (!float.IsNegativeInfinity(normalizedTime))
+            {
+                state.time = normalizedTime;
+            }
+            else if (!same)
+            {
+                state.time = 0f;
+            }
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        int shortHash;
+
+        internal AnimatorStateInfo(int fullPathHash, int shortHash, float length, float normalizedTime)
+        {
+            this.fullPathHash = fullPathHash;
+            this.shortHash = shortHash;
+            this.length = length;
+            this.normalizedTime = normalizedTime;
+        }
+
+        public int fullPathHash { get; }
+
+        public float length { get; }
+
+        public float normalizedTime { get; }
+
+        public bool loop
+        {
+            get { return false; }
+        }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return hash == fullPathHash || hash == shortHash;
+        }
+    }
+}
