@@ -7,12 +7,15 @@ using Xunit;
 
 namespace SA2.Tests
 {
-    /// <summary>A fresh player for each test: no objects, a new data folder, the clock at zero.</summary>
+    /// <summary>A fresh start of the app for each test: no objects, no bundles, a new data folder, the clock at zero.</summary>
     public static class Host
     {
         public static string Fresh()
         {
             UnityHost.Reset();
+            ResourcesMgr.UnloadAll();
+            ResourcesMgr.isInitialize = false;
+            GameCore.IsInitialized = false;
             string dir = Path.Combine(Path.GetTempPath(), "sa2-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Application.persistentDataPath = dir;

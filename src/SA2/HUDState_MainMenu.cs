@@ -69,11 +69,11 @@ namespace SA2
 			Dictionary<object, Player.ContentsMng.ContentInfo> dicInfo = Player.Instance.ManagerContents.GetContentsDictionary(ContentType.Menu);
 			if(dicInfo != null)
 			{
-				// All three menu entries must be present and unlocked to skip the sale; a missing
+				// The DLC's menu entry must be present and unlocked to skip the sale; a missing
 				// key, or a null dictionary, opens the sale just as a locked entry does.
-				if(dicInfo.ContainsKey(5) && dicInfo.ContainsKey(2) && dicInfo.ContainsKey(6))
+				if(dicInfo.ContainsKey((int)MenuType.DLC1))
 				{
-					if(dicInfo[5].locked || dicInfo[2].locked || dicInfo[6].locked)
+					if(dicInfo[(int)MenuType.DLC1].locked)
 					{
 						OpenDlcSales();
 					}

@@ -6,15 +6,12 @@ using UnityEngine;
 namespace SA2
 {/// <summary>
  /// Continue HUD State for the DLC sale.
- /// - offers the DLC market row with its store price; confirming buys it through
- ///   InAppPurchaseMgr, then runs the caller's callback.
+ /// - offers the DLC market row with its store price; confirming buys it like the in-app
+ ///   popup, then runs the caller's callback.
  /// </summary>
 
-    public class HUDState_PopupContinueDlcSale : HUDState_PopupContinue
+    public class HUDState_PopupContinueDlcSale : HUDState_PopupContinueInApp
     {
-        public UILabel m_labelPrice = null;
-
-        private int m_marketIndex;
         private Action m_callbackBuy;
 
         #region Mono
@@ -33,18 +30,13 @@ namespace SA2
         /// </summary>
         public void SetItem(int marketIndex, Action callback)
         {
-            SDataMarket data = SystemDataMgr.Instance.MarketMgr.Find(marketIndex);
-
-            m_marketIndex = marketIndex;
             m_callbackBuy = callback;
-            m_labelPrice.text = InAppPurchaseMgr.GetLocalizedPrice(marketIndex);
-
-            SetInit(data.Localize, Buy);
+            SetItem(marketIndex);
         }
 
-        private void Buy()
+        protected override void Buy()
         {
-            InAppPurchaseMgr.Purchase(m_marketIndex);
+            base.Buy();
 
             if (m_callbackBuy != null)
                 m_callbackBuy();

@@ -494,6 +494,7 @@ namespace SA2
 			ProcessRage();
 			ProcessCheckTime();
 			ProcessCheckingParticleState();
+			ProcessCheckChangeData();
 		}
 
 		private void ProcessCheckingParticleState()

@@ -12,6 +12,7 @@ namespace SA2
             this.creator = creator;
             this.target = target;
             this.actionData = action_data;
+            this.cachedTransform = transform;
             base.StartAct();
         }
 

@@ -1,9 +1,15 @@
 namespace SA2
 {
     /// <summary>
-    /// Adds no members; all behaviour comes from HudMng.
+    /// The loading screen ("StageLoading", "cleanup"): once it starts, it loads the scene that
+    /// SceneMgr.LoadAsyncAddScene kept for it.
     /// </summary>
     public class HudLoadingMng : HudMng
     {
+        protected override void Start()
+        {
+            base.Start();
+            SceneMgr.LoadSceneAsync();
+        }
     }
 }

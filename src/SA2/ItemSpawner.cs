@@ -3,8 +3,8 @@ using UnityEngine;
 namespace SA2
 {
     /// <summary>
-    /// Items placed in the level: the rewards set in the inspector are dropped at the spawner when
-    /// the game sets up the level.
+    /// Items placed in the level: the rewards set in the inspector are dropped at the spawner once
+    /// the level has its player, since a drop flies to the player it finds when it is dropped.
     /// </summary>
     public class ItemSpawner : ItemBaseSpawner
     {
@@ -15,7 +15,14 @@ namespace SA2
             base.Init();
 
             SetRewardItems(items);
-            DropRewardItems();
+        }
+
+        protected override void Update()
+        {
+            if (rewardItems != null && gm != null && gm.LocalPlayer != null)
+            {
+                DropRewardItems();
+            }
         }
     }
 }

@@ -39,6 +39,24 @@ namespace SA2
             spawned.name = prefab.name;
 
             base.PoolInstance();
+
+            // The level keeps its characters by view ID: the HUD's gauges and the end of the
+            // level find the monsters there.
+            if (spawnedController != null && spawnedController.photonView != null && gm != null)
+            {
+                spawnedController.photonView.viewID = NetworkMgr.AllocateViewID();
+                gm.AddSpawnedController(spawnedController.photonView.viewID, spawnedController);
+            }
+        }
+
+        public override void Clear()
+        {
+            if (spawnedController != null && spawnedController.photonView != null && gm != null)
+            {
+                gm.RemoveSpawnedController(spawnedController.photonView.viewID);
+            }
+
+            base.Clear();
         }
 
         public List<GameObject> GetPatrolPoints()

@@ -1469,10 +1469,18 @@ namespace SA2
 		// groggy
 		public virtual void MakeGroggy()
 		{
+			if (characterAnimation != null)
+			{
+				characterAnimation.StartGroggy();
+			}
 		}
 
 		public virtual void ReleaseGroggy()
 		{
+			if (characterAnimation != null)
+			{
+				characterAnimation.EndGroggy();
+			}
 		}
 
 		protected virtual void MakeFatal()

@@ -86,16 +86,14 @@ namespace SA2
             callback(result);
         }
 
+        /// <summary>
+        /// The DLC check is refused with or without a server: no answer must not leave the DLC open.
+        /// </summary>
         public void ItemConfirm(string token, int itemIndex, Action<JsonResult_ItemConfirm> callback)
         {
-            if (CanSend() == false)
-            {
-                return;
-            }
-
             JsonResult_ItemConfirm result = new JsonResult_ItemConfirm();
             result.item_index = itemIndex;
-            result.error_code = ErrorRefused;
+            result.error_code = CanSend() ? ErrorRefused : ErrorNoServer;
             callback(result);
         }
 

@@ -427,6 +427,7 @@ namespace SA2
 
                     m_mngContents = contents;
                     CheckSlotContents();
+                    CheckInvalidDlcContents();
                 }
             }
             else
@@ -597,7 +598,6 @@ namespace SA2
 
         public void WritePlayerDied()
         {
-            DiedCount++;
             SaveDataMgr.WriteUserData("UserDiedCount", DiedCount);
         }
 

@@ -66,6 +66,7 @@ namespace SA2
                     m.KillMySelf(DestructionType.Normal);
                 }
             }
+            PlayBGM(this, successBGM.audio_id, successBGM.priority);
             if (OnEventSuccess != null) {
                 OnEventSuccess();
             }

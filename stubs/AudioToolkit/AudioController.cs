@@ -1,4 +1,4 @@
-// Stand-in for Audio Toolkit's AudioController (in namespace SA2, where the game names it): plays sounds and music by audio ID as AudioObjects; without a controller nothing plays.
+// Stand-in for Audio Toolkit's AudioController (in namespace SA2, where the game names it): plays sounds and music by audio ID as AudioObjects; asking for it makes one when the scene has none.
 using UnityEngine;
 
 namespace SA2

@@ -1,4 +1,4 @@
-// Stand-in for Audio Toolkit's SingletonMonoBehaviour: one live instance per type, the one that woke first or else the one found in the scene.
+// Stand-in for Audio Toolkit's SingletonMonoBehaviour: one live instance per type, the one that woke first, else the one found in the scene, else a new one.
 using UnityEngine;
 
 public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
@@ -13,13 +13,22 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBe
             {
                 instance = FindObjectOfType<T>();
             }
+            if (instance == null)
+            {
+                // As in the toolkit, asking for the instance makes one when the scene has none.
+                instance = new GameObject(typeof(T).Name).AddComponent<T>();
+            }
             return instance;
         }
     }
 
     public static bool DoesInstanceExist()
     {
-        return Instance != null;
+        if (instance == null)
+        {
+            instance = FindObjectOfType<T>();
+        }
+        return instance != null;
     }
 
     protected virtual void Awake()

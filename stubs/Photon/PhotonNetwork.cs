@@ -1,4 +1,4 @@
-// Stand-in for PUN Classic's PhotonNetwork: a room server inside this process, with this client as the only player.
+// Stand-in for PUN Classic's PhotonNetwork: a room server inside this process; this client makes the room, and a test may add the other clients.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -31,7 +31,7 @@ public static class PhotonNetwork
     }
 
     /// <summary>
-    /// The only player in the room is this client, so it is the master once it is in one.
+    /// This client made the room, so it is the master once it is in one.
     /// </summary>
     public static bool isMasterClient
     {
@@ -104,6 +104,41 @@ public static class PhotonNetwork
             Raise(delegate (Photon.PunBehaviour b) { b.OnJoinedRoom(); });
         });
         return true;
+    }
+
+    /// <summary>
+    /// Leaves the room and the server; the next connect starts as a new client.
+    /// </summary>
+    public static void Disconnect()
+    {
+        connectionState = ConnectionState.Disconnected;
+        inRoom = false;
+        players.Clear();
+        pending.Clear();
+        player = new PhotonPlayer(-1, string.Empty);
+    }
+
+    /// <summary>
+    /// Test only: another client joins this room with the next actor number. What it sends is
+    /// the test's to deliver.
+    /// </summary>
+    public static PhotonPlayer TestJoinPlayer(string nickName)
+    {
+        PhotonPlayer other = new PhotonPlayer(players[players.Count - 1].ID + 1, nickName);
+        players.Add(other);
+        return other;
+    }
+
+    /// <summary>
+    /// Test only: that client leaves; the others hear of it in a later Update.
+    /// </summary>
+    public static void TestLeavePlayer(PhotonPlayer other)
+    {
+        players.Remove(other);
+        Enqueue(delegate
+        {
+            Raise(delegate (Photon.PunBehaviour b) { b.OnPhotonPlayerDisconnected(other); });
+        });
     }
 
     internal static PhotonPlayer FindPlayer(int ID)

@@ -45,7 +45,7 @@ public class PhotonView : Photon.MonoBehaviour
 
     /// <summary>
     /// All runs here at once. AllViaServer comes back from the server in a later Update.
-    /// Others has nobody to reach, as this client is alone in the room.
+    /// Others, and RPCs to another player, reach no one here: the other clients are not in this process.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {

@@ -37,6 +37,12 @@ namespace HutongGames.PlayMaker
     public class FsmString : NamedVariable
     {
         public string Value;
+
+        // As in PlayMaker, a string variable reads as its value where text is built from it.
+        public override string ToString()
+        {
+            return Value;
+        }
     }
 
     public class FsmColor : NamedVariable

@@ -87,10 +87,13 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
     }
 
     /// <summary>
-    /// There is no screen to show the list on.
+    /// There is no screen to show the list on; AchievementsUIShown says it was asked for.
     /// </summary>
+    public bool AchievementsUIShown;
+
     public void ShowAchievementsUI()
     {
+        AchievementsUIShown = true;
     }
 }
 

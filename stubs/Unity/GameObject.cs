@@ -77,6 +77,14 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // As Unity does, a [RequireComponent] the object lacks is added first (when it can be made).
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
+                {
+                    AddComponent(require.m_Type0);
+                }
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             UnityHost.Added(c);

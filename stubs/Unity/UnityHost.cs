@@ -122,6 +122,7 @@ namespace UnityEngine
                     Call(b, "FixedUpdate", null);
                 }
             }
+            Physics.Step();
             foreach (Behaviour b in Live())
             {
                 if (b.isActiveAndEnabled && b.started)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: float, int and bool parameters by name and one current state per layer, switched at once by Play and CrossFade.
+// Stand-in for Unity's Animator: float, int and bool parameters by name and one current state per layer, switched at once by Play and CrossFade, or by the transitions and clip events of a controller the host builds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,8 +13,29 @@ namespace UnityEngine
         Normal = 0
     }
 
+    // The controller asset, as the host builds it: transitions between states on int or bool parameters and the
+    // animation events of the states' clips, by full path ("Base Layer.Neutral").
     public class RuntimeAnimatorController : Object
     {
+        // The state layer 0 starts in.
+        public string defaultState;
+
+        internal readonly List<(string from, string to, string param, int value, float exitTime)> transitions = new List<(string, string, string, int, float)>();
+        internal readonly List<(string state, float time, string function, string arg)> events = new List<(string, float, string, string)>();
+
+        // Taken once the state reaches exitTime and, with a parameter, while the parameter equals the value.
+        public RuntimeAnimatorController Transition(string from, string to, string param = null, int value = 0, float exitTime = 0f)
+        {
+            transitions.Add((from, to, param, value, exitTime));
+            return this;
+        }
+
+        // Sent to the scripts on the animator's object as the clip passes the normalized time.
+        public RuntimeAnimatorController Event(string state, float time, string function, string arg = null)
+        {
+            events.Add((state, time, function, arg));
+            return this;
+        }
     }
 
     public class Animator : Behaviour
@@ -117,6 +138,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
+            Default();
             LayerState state;
             if (!layers.TryGetValue(layerIndex, out state))
             {
@@ -127,14 +149,49 @@ namespace UnityEngine
             {
                 shortHash = StringToHash(state.path.Substring(state.path.LastIndexOf('.') + 1));
             }
-            return new AnimatorStateInfo(state.hash, shortHash, ClipLength, state.time);
+            return new AnimatorStateInfo(state.hash, shortHash, ClipLength, state.time, state.path);
+        }
+
+        void Default()
+        {
+            if (!layers.ContainsKey(0) && runtimeAnimatorController != null && runtimeAnimatorController.defaultState != null)
+            {
+                Enter(runtimeAnimatorController.defaultState, 0, 0f);
+            }
         }
 
         public void Update(float deltaTime)
         {
+            Default();
             foreach (LayerState state in layers.Values)
             {
                 state.time += deltaTime * speed / ClipLength;
+            }
+            LayerState s;
+            if (runtimeAnimatorController == null || !layers.TryGetValue(0, out s) || s.path == null)
+            {
+                return;
+            }
+            string path = s.path;
+            float from = s.time - deltaTime * speed / ClipLength;
+            foreach (var e in runtimeAnimatorController.events.ToArray())
+            {
+                if (e.state == path && from < e.time && e.time <= s.time && s.path == path)
+                {
+                    gameObject.SendMessage(e.function, e.arg, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            foreach (var t in runtimeAnimatorController.transitions)
+            {
+                int value;
+                bool on;
+                bool met = t.param == null || (ints.TryGetValue(t.param, out value) && value == t.value)
+                    || (bools.TryGetValue(t.param, out on) && on == (t.value != 0));
+                if (t.from == s.path && met && s.time >= t.exitTime)
+                {
+                    Enter(t.to, 0, 0f);
+                    break;
+                }
             }
         }
 
@@ -197,8 +254,11 @@ namespace UnityEngine
     {
         int shortHash;
 
-        internal AnimatorStateInfo(int fullPathHash, int shortHash, float length, float normalizedTime)
+        string path;
+
+        internal AnimatorStateInfo(int fullPathHash, int shortHash, float length, float normalizedTime, string path = null)
         {
+            this.path = path;
             this.fullPathHash = fullPathHash;
             this.shortHash = shortHash;
             this.length = length;
@@ -219,7 +279,8 @@ namespace UnityEngine
         public bool IsName(string name)
         {
             int hash = Animator.StringToHash(name);
-            return hash == fullPathHash || hash == shortHash;
+            // A path inside the layer ("Attack.Attack1") names the state as well.
+            return hash == fullPathHash || hash == shortHash || (path != null && path.EndsWith("." + name));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's CharacterController: an upright capsule that Move slides without collisions.
+// Stand-in for Unity's CharacterController: an upright capsule that Move slides without collisions, onto the ground below.
 namespace UnityEngine
 {
     public enum CollisionFlags
@@ -27,10 +27,22 @@ namespace UnityEngine
             }
         }
 
-        // There is no contact solver here: the motion is applied as given and nothing is touched.
+        // There is no contact solver here: the motion is applied as given, except that a fall stops on the top
+        // of a solid box below (the ground).
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position = transform.position + motion;
+            Vector3 from = transform.position;
+            Vector3 to = from + motion;
+            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+            {
+                Bounds b = c.bounds;
+                if (motion.y < 0f && c.enabled && !c.isTrigger && to.x >= b.center.x - b.extents.x && to.x <= b.max.x
+                    && to.z >= b.center.z - b.extents.z && to.z <= b.max.z && b.max.y <= from.y && b.max.y > to.y)
+                {
+                    to.y = b.max.y;
+                }
+            }
+            transform.position = to;
             return CollisionFlags.None;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Physics: overlap and ray tests over the bounds of the enabled colliders in the scene.
+// Stand-in for Unity's Physics: overlap and ray tests over the bounds of the enabled colliders in the scene, and trigger messages for the triggers that overlap them.
 using System;
 using System.Collections.Generic;
 
@@ -113,6 +113,58 @@ namespace UnityEngine
             near = Math.Max(near, Math.Min(a, b));
             far = Math.Min(far, Math.Max(a, b));
             return true;
+        }
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        // The step after FixedUpdate: an enabled trigger overlapping another enabled collider sends OnTriggerEnter
+        // (then OnTriggerStay while they overlap, OnTriggerExit once apart) to the scripts of both objects.
+        internal static void Step()
+        {
+            Collider[] all = Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled);
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in all)
+            {
+                foreach (Collider b in all)
+                {
+                    if (a.isTrigger && a.gameObject != b.gameObject && !(b.isTrigger && now.Contains((b, a))) && Overlap(a.bounds, b.bounds))
+                    {
+                        now.Add((a, b));
+                    }
+                }
+            }
+            foreach (var pair in now)
+            {
+                string message = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
+                Send(pair.Item1, pair.Item2, message);
+            }
+            foreach (var pair in touching)
+            {
+                if (!now.Contains(pair) && pair.Item1 && pair.Item2)
+                {
+                    Send(pair.Item1, pair.Item2, "OnTriggerExit");
+                }
+            }
+            touching = now;
+        }
+
+        static void Send(Collider a, Collider b, string message)
+        {
+            if (a && b)
+            {
+                a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+            }
+            if (a && b)
+            {
+                b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 d = a.center - b.center;
+            Vector3 e = a.extents + b.extents;
+            return Math.Abs(d.x) <= e.x && Math.Abs(d.y) <= e.y && Math.Abs(d.z) <= e.z;
         }
 
         // No contacts are solved here, so there is no pair to leave out.
