@@ -10,8 +10,7 @@ namespace SA2.Tests
         static PlayerController Fresh(string weapon, int item, System.Type anim, params string[] actions)
         {
             Host.Fresh();
-            ResourcesMgr.UnloadAll();
-            Data();
+            Host.LoadData();
             PlayerPrefab(weapon, anim, actions);
             PlayerController p = Single(item, Vector3.zero).LocalPlayer;
             Assert.True(p != null && UnityHost.Exceptions.Count == 0, string.Join("\n", UnityHost.Exceptions.Select(e => e.ToString()).Concat(UnityHost.Log)));
@@ -261,8 +260,7 @@ namespace SA2.Tests
         public void An_evade_steps_back_and_a_potion_heals_through_its_orbs()
         {
             Host.Fresh();
-            ResourcesMgr.UnloadAll();
-            Data();
+            Host.LoadData();
             Orbs();
             PlayerPrefab<BladePlayerAnimation>("Blade");
             SinglePlayMgr gm = Single(30000, Vector3.zero);
@@ -322,7 +320,7 @@ namespace SA2.Tests
         public void An_items_grade_adds_two_percent_a_grade_rounded_up_and_a_passive_skill_its_level_value(int grade, int passive, float attack, float critical, float power)
         {
             Host.Fresh();
-            Data();
+            Host.LoadData();
             var saved = Player.Instance.DicPassive;
             Player.Instance.DicPassive = new System.Collections.Generic.Dictionary<SkillType, int> { { SkillType.AddAttackPower, passive } };
             try
@@ -342,8 +340,7 @@ namespace SA2.Tests
         public void A_companion_spawns_with_the_level_dressed_from_its_npc_row_and_fights_the_players_foes()
         {
             Host.Fresh();
-            ResourcesMgr.UnloadAll();
-            Data();
+            Host.LoadData();
             PlayerPrefab<BladePlayerAnimation>("Blade");
             PlayerController p = Single(30000, Vector3.zero, () => Host.Place<CompanionSpawner>("Companion", s =>
             {

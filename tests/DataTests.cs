@@ -7,21 +7,13 @@ using Xunit;
 
 namespace SA2.Tests
 {
-    public class DataTests : IDisposable
+    public class DataTests
     {
         /// <summary>A fresh player whose saved language is the one given, as a previous launch left it.</summary>
         static void Fresh(GameLanguage language)
         {
             Host.Fresh();
-            ResourcesMgr.UnloadAll();
-            ResourcesMgr.isInitialize = false;
             SaveDataMgr.WriteApplicationData("OptionLanguage", (int)language);
-        }
-
-        /// <summary>The GameCore the scenes started is gone with them.</summary>
-        public void Dispose()
-        {
-            GameCore.IsInitialized = false;
         }
 
         static T Child<T>(Component parent, string name) where T : Component

@@ -24,7 +24,7 @@ namespace SA2.Tests
         [Fact]
         public void Hud_states_move_by_name_and_back()
         {
-            TitleTests.Restart();
+            Host.Fresh();
             TitleScene s = TitleTests.Boot();
             Assert.Equal("Title", Current(s));
 
@@ -57,7 +57,7 @@ namespace SA2.Tests
         [InlineData(true, "PopupContinue")]
         public void Pad_cancel_closes_the_popup_only_when_no_fade_is_running(bool fading, string after)
         {
-            TitleTests.Restart();
+            Host.Fresh();
             TitleScene s = TitleTests.Boot();
             Tap(KeyCode.Escape);
             s.popup.m_spriteFade.gameObject.SetActive(fading);
@@ -73,7 +73,7 @@ namespace SA2.Tests
         [Fact]
         public void A_touch_stick_moves_the_menu_without_showing_pad_prompts()
         {
-            TitleTests.Restart();
+            Host.Fresh();
             TitleScene s = TitleTests.Boot();
             Camera cam = Host.Place<Camera>("TouchCamera", c => c.orthographicSize = 1f);
             Host.Place<TouchManager>("TouchManager", t => t.touchCamera = cam);

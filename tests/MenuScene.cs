@@ -46,13 +46,6 @@ namespace SA2.Tests
         public static HudMainMenuMng Arrive(Action saved, params Type[] states)
         {
             Host.Fresh();
-            // The process's statics start over too: the player, its save cache, billing.
-            Clear(typeof(Player), "m_Instance");
-            Clear(typeof(SaveDataMgr), "userData", "appData");
-            Clear(typeof(ResourcesMgr), "isInitialize");
-            Clear(typeof(GameCore), "IsInitialized");
-            Clear(typeof(InAppPurchaseMgr), "curProcess", "OnPurchased");
-            Clear(typeof(AndroidInAppPurchaseManager), "TestPaidAnswer", "ActionBillingSetupFinished", "ActionRetrieveProducsFinished", "ActionProductPurchased", "ActionProductConsumed");
             saved?.Invoke();
             // The game core came up at boot, before the camp.
             new GameObject("GameCore").AddComponent<GameCore>().Init();
@@ -61,20 +54,11 @@ namespace SA2.Tests
             return mng;
         }
 
-        static void Clear(Type type, params string[] names)
-        {
-            foreach (string name in names)
-            {
-                FieldInfo f = type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            }
-        }
-
         /// <summary>The player as the next start reads it from the save.</summary>
         public static Player Reload()
         {
-            Clear(typeof(Player), "m_Instance");
-            Clear(typeof(SaveDataMgr), "userData");
+            Host.Clear(typeof(Player), "m_Instance");
+            Host.Clear(typeof(SaveDataMgr), "userData");
             Player.Instance.Initialize();
             return Player.Instance;
         }

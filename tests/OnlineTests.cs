@@ -1,54 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using SA.Android.InAppPurchases;
 using UnityEngine;
 using Xunit;
 
 namespace SA2.Tests
 {
-    public class OnlineTests : IDisposable
+    public class OnlineTests
     {
-        /// <summary>The tests after this one start as a new app too: the test-only answers off, the room left.</summary>
-        public void Dispose()
-        {
-            NewStart();
-            PhotonNetwork.Disconnect();
-        }
-
         /// <summary>A new start of the app with the design data read, as Title reads it.</summary>
         static void Fresh()
         {
             Host.Fresh();
-            NewStart();
-            System.Collections.IEnumerator bundle = ResourcesMgr.LoadAssetBundle("defaultdata.telrenix", 0);
-            while (bundle.MoveNext()) { }
-            SystemDataMgr.Instance.InitializeDefaultData();
-            ResourcesMgr.UnloadAssetBundle("defaultdata.telrenix");
-        }
-
-        /// <summary>The game's and the plugins' statics as at launch.</summary>
-        static void NewStart()
-        {
-            Clear(typeof(GameCore), "IsInitialized");
-            Clear(typeof(AchievementMgr), "isInitialized");
-            Clear(typeof(InAppPurchaseMgr), "curProcess", "OnPurchased");
-            Clear(typeof(Player), "m_Instance");
-            Clear(typeof(PacketController), "instance", "AcceptInAppBuy");
-            Clear(typeof(GooglePlayConnection), "ActionConnectionResultReceived");
-            Clear(typeof(GooglePlayManager), "ActionAchievementsLoaded");
-            Clear(typeof(AndroidInAppPurchaseManager), "TestPaidAnswer", "ActionBillingSetupFinished", "ActionRetrieveProducsFinished", "ActionProductPurchased", "ActionProductConsumed");
-            AndroidInAppPurchaseManager.Prices.Clear();
-        }
-
-        static void Clear(Type type, params string[] names)
-        {
-            foreach (string name in names)
-            {
-                FieldInfo f = type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            }
+            Host.LoadData();
         }
 
         /// <summary>The player's profile starts (as the first scene's GameMgr or menu does), which starts billing; the store answers over frames.</summary>
@@ -70,9 +35,7 @@ namespace SA2.Tests
         [InlineData(true, false, PacketController.ErrorRefused)]
         public void InApp_the_DLC_sale_shows_the_store_price_and_only_a_paid_purchase_the_server_accepts_unlocks_it(bool paid, bool serverAccepts, int error)
         {
-            NewStart();
-            AndroidInAppPurchaseManager.Prices["com.mivafen.animus2.125301"] = "4.99";
-            HudMainMenuMng mng = MenuScene.Arrive(Menu);
+            HudMainMenuMng mng = MenuScene.Arrive(() => AndroidInAppPurchaseManager.Prices["com.mivafen.animus2.125301"] = "4.99", Menu);
             UnityHost.RunSeconds(1.2f);
             var sale = mng.State<HUDState_PopupContinueDlcSale>();
             Assert.Same(sale, mng.GetCurState());
@@ -128,7 +91,6 @@ namespace SA2.Tests
         [Fact]
         public void InApp_restore_in_Settings_grants_the_DLC_the_store_holds_as_bought()
         {
-            NewStart();
             HudMainMenuMng mng = MenuScene.Arrive(Menu.Append(typeof(HUDState_MenuSetting)).ToArray());
             UnityHost.RunSeconds(1.2f);
             MenuScene.Click(mng.State<HUDState_PopupContinueDlcSale>().m_btCancel);
@@ -171,7 +133,6 @@ namespace SA2.Tests
         [Fact]
         public void Achievements_set_up_at_sign_in_unlock_on_a_skill_level_up_and_Settings_shows_them()
         {
-            NewStart();
             HudMainMenuMng mng = MenuScene.Arrive(Menu.Append(typeof(HUDState_MenuSkill)).Append(typeof(HUDState_MenuSetting)).ToArray());
             UnityHost.RunSeconds(1.2f);
             MenuScene.Click(mng.State<HUDState_PopupContinueDlcSale>().m_btCancel);
@@ -214,7 +175,6 @@ namespace SA2.Tests
         {
             Fresh();
             PhotonNetwork.Disconnect();
-            ResourcesMgr.UnloadAll();
             CombatScene.Level();
             CombatScene.PlayerPrefab<BladePlayerAnimation>("Blade");
             Resources.Load<GameObject>("Player/Blade/Player").AddComponent<PhotonView>();
@@ -344,7 +304,6 @@ namespace SA2.Tests
         [InlineData(false, 9)]
         public void Cloud_upload_then_download_offers_both_copies_and_the_chosen_one_becomes_the_save(bool takeCloud, int level)
         {
-            NewStart();
             HudMainMenuMng mng = MenuScene.Arrive(Menu.Append(typeof(HUDState_MenuSetting)).Append(typeof(HUDState_PopupCloudChoose)).ToArray());
             UnityHost.RunSeconds(1.2f);
             MenuScene.Click(mng.State<HUDState_PopupContinueDlcSale>().m_btCancel);

@@ -1,42 +1,25 @@
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace SA2.Tests
 {
     /// <summary>Options, the profile, the inventory and unlocks, saved through SaveDataMgr.</summary>
-    public class SaveTests : System.IDisposable
+    public class SaveTests
     {
-        const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
-
-        /// <summary>The next test, whoever's, meets a new player, not the one changed here.</summary>
-        public void Dispose()
-        {
-            Restart();
-        }
-
         /// <summary>A fresh data folder and a fresh start, the design data loaded and GameCore.Init done, as after the title.</summary>
         static void Boot()
         {
             Host.Fresh();
-            Restart();
-            ResourcesMgr.UnloadAll();
-            IEnumerator load = ResourcesMgr.LoadAssetBundle("defaultdata.telrenix", 0);
-            while (load.MoveNext())
-            {
-            }
-            SystemDataMgr.Instance.InitializeDefaultData();
-            ResourcesMgr.UnloadAssetBundle("defaultdata.telrenix");
+            Host.LoadData();
             GameCore.IsInitialized = true;
         }
 
-        /// <summary>The app ends and starts again on the same folder: the stores are read anew and the player is new.</summary>
+        /// <summary>The app ends and starts again on the same folder, and passes the title again.</summary>
         static void Restart()
         {
-            typeof(SaveDataMgr).GetField("dataPath", Hidden).SetValue(null, null);
-            typeof(Player).GetField("m_Instance", Hidden).SetValue(null, null);
+            Host.Restart();
+            GameCore.IsInitialized = true;
         }
 
         static Player NewPlayer()
@@ -80,67 +63,6 @@ namespace SA2.Tests
             GameObject go = Part<UISprite>(parent, name).gameObject;
             go.AddComponent<BoxCollider>();
             return go.AddComponent<HUDEventControlButton>();
-        }
-
-        /// <summary>The title scene: HudTitleMng over the title state and the confirmation popup.</summary>
-        static HUDState_Title PlaceTitle(out HUDState_PopupContinue popup)
-        {
-            var root = new GameObject("UI Root");
-            root.SetActive(false);
-            HUDState_Title title = Part<HUDState_Title>(root, "Title");
-            popup = Part<HUDState_PopupContinue>(root, "PopupContinue");
-            HudTitleMng hud = root.AddComponent<HudTitleMng>();
-            hud.m_uiCamera = Part<Camera>(root, "UICamera");
-            hud.m_tempCamera = Part<Camera>(root, "TempCamera");
-            hud.m_bindControls = Part<BindingControls>(root, "Controls");
-            hud.m_fsmFadeInOut = Part<PlayMakerFSM>(root, "Fade");
-            title.m_controlContinue = Button(title.gameObject, "Continue");
-            title.m_controlNew = Button(title.gameObject, "New");
-            title.m_gridMenu = Part<UIGrid>(title.gameObject, "Menu");
-            title.m_texLimitAge = Part<UITexture>(title.gameObject, "Age");
-            title.m_texTitle = Part<UITexture>(title.gameObject, "Logo");
-            title.m_labelVersion = Part<UILabel>(title.gameObject, "Version");
-            title.m_statePopup = popup;
-            popup.m_widget = Part<UIWidget>(popup.gameObject, "Window");
-            popup.m_sprFadeFront = Part<UISprite>(popup.gameObject, "FadeFront");
-            popup.m_spriteFade = Part<UISprite>(popup.gameObject, "Fade");
-            popup.m_labelTitle = Part<UILabel>(popup.gameObject, "Caption");
-            popup.m_labelDescription = Part<UILabel>(popup.gameObject, "Text");
-            popup.m_btConfirm = Button(popup.gameObject, "Confirm");
-            popup.m_btCancel = Button(popup.gameObject, "Cancel");
-            root.SetActive(true);
-            return title;
-        }
-
-        [Fact]
-        public void New_game_from_the_title_clears_the_save_and_saves_a_fresh_profile_for_quest_1()
-        {
-            Boot();
-            Player p = NewPlayer();
-            p.Level = 9;
-            p.InvenMgr.Generate(90001, 800);
-            p.WritePlayerData();
-            p.WriteCurrency();
-            p.WriteCurrentQuestInfo(3);
-            p.SaveData();
-
-            Restart();
-            HUDState_Title title = PlaceTitle(out HUDState_PopupContinue popup);
-            UnityHost.RunFrames(30);
-            Assert.True(UICamera.Click(title.m_controlNew.gameObject));
-            Assert.True(popup.m_widget.gameObject.activeSelf);
-            Assert.True(UICamera.Click(popup.m_btConfirm.gameObject));
-
-            Assert.Equal(1, Player.Instance.Level);
-            Assert.Equal(0, Player.Instance.Coin);
-            Restart();
-            Assert.True(SaveDataMgr.LoadUserData("CurQuestIndex", out int quest));
-            Assert.Equal(1, quest);
-            Assert.True(SaveDataMgr.LoadUserData("UserExp", out int level));
-            Assert.Equal(1, level);
-            Assert.True(SaveDataMgr.LoadUserData("keyUserCoin", out int coin));
-            Assert.Equal(0, coin);
-            Assert.Empty(UnityHost.Exceptions);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,20 +18,14 @@ namespace SA2.Tests
         static void Boot()
         {
             Host.Fresh();
-            Run(ResourcesMgr.LoadAssetBundle("defaultdata.telrenix", 0));
-            SystemDataMgr.Instance.InitializeDefaultData();
-            ResourcesMgr.UnloadAssetBundle("defaultdata.telrenix");
+            Host.LoadData();
             Run(ResourcesMgr.LoadAssetBundle("localize.en", 0));
             var local = (SystemData_Localize)ResourcesMgr.GetAssetBundle("localize.en", "SystemData_Localize_EN");
             SystemDataMgr.Instance.LocalizeMgr.Initialize(local.data);
             ResourcesMgr.UnloadAssetBundle("localize.en");
             GameCore.optionLanguage = GameLanguage.EN;
             GameCore.OptionBGM = GameCore.OptionSFX = 1f;
-            Player.Instance.IsInitialize = false;
-            if (!GameCore.IsInitialized)
-            {
-                new GameObject("GameCore").AddComponent<GameCore>().Init();
-            }
+            new GameObject("GameCore").AddComponent<GameCore>().Init();
             Player.Instance.Initialize();
             Debug.unityLogger.logEnabled = true;
         }
@@ -179,8 +174,8 @@ namespace SA2.Tests
             CombatScene.PlayerPrefab("Blade", typeof(BladePlayerAnimation));
             GameObject player = Resources.Load<GameObject>("Player/Blade/Player");
             player.AddComponent<DecayOnDie>().dissolveMaterial = Resources.Load<Material>("Material/Dissolve");
-            player.GetComponentInChildren<Animator>().runtimeAnimatorController
-                .Transition("Base Layer.Encounter", "Base Layer.Neutral", null, 0, 1f);
+            Branches(player.GetComponentInChildren<Animator>().runtimeAnimatorController
+                .Transition("Base Layer.Encounter", "Base Layer.Neutral", null, 0, 1f));
             Prefab("AffectEffect/Recover_HP", go =>
             {
                 go.AddComponent<HPOrbs>();
@@ -254,6 +249,36 @@ namespace SA2.Tests
             UnityHost.Frame();
             Input.SetKey(key, false);
             UnityHost.RunFrames(2);
+        }
+
+        /// <summary>The blade's other branches: Attack2 finishes chain 1 from its second or third hit and starts
+        /// chain 2, which Attack2 or Attack1 finishes from its second hit.</summary>
+        static void Branches(RuntimeAnimatorController c)
+        {
+            const string a = "Base Layer.Attack.Attack_0";
+            int one = (int)Command.Attack1, two = (int)Command.Attack2;
+            c.Transition(a + "1_2", a + "1_5", "Command", two, 0.7f).Transition(a + "1_3", a + "1_5", "Command", two, 0.7f)
+                .Transition("Base Layer.Neutral", a + "2_1", "Command", two).Transition(a + "2_1", a + "2_2", "Command", two, 0.7f)
+                .Transition(a + "2_2", a + "2_3", "Command", two, 0.7f).Transition(a + "2_2", a + "2_4", "Command", one, 0.7f);
+            foreach (string s in new[] { "1_5", "2_1", "2_2", "2_3", "2_4" })
+            {
+                c.Transition(a + s, "Base Layer.Neutral", null, 0, 1f);
+            }
+        }
+
+        /// <summary>From neutral, presses the attack keys (1: Attack1, 2: Attack2) in turn, each once the last one's
+        /// attack has begun and opened its input window.</summary>
+        static void Attack(PlayerController p, IEnumerable<Command> combo)
+        {
+            RunUntil(() => p.CharacterAnimation.IsNeutral(), 3f);
+            Animator anim = p.GetComponentInChildren<Animator>();
+            foreach (Command c in combo)
+            {
+                int state = anim.GetCurrentAnimatorStateInfo(0).fullPathHash;
+                Press(c == Command.Attack1 ? KeyCode.Keypad1 : KeyCode.Keypad2);
+                RunUntil(() => anim.GetCurrentAnimatorStateInfo(0).fullPathHash != state, 2f);
+                UnityHost.RunSeconds(0.3f);
+            }
         }
 
         static void Click(Component button)
@@ -416,19 +441,42 @@ namespace SA2.Tests
         }
 
         [Fact]
-        public void Training_shows_the_weapons_combos_one_by_one_on_the_training_panel()
+        public void Prompted_combo_struck_through_the_attack_keys_lands_a_super_combo_and_a_wrong_last_blow_fails_it()
         {
-            TrainingMgr gm = Quest<TrainingMgr>(1);
+            QuestMgr gm = Quest<QuestMgr>(1);
+            HUDState_StagePlay hud = Find<HUDState_StagePlay>();
+            PlayerController p = gm.LocalPlayer;
+            Command[] prompt = hud.m_listSpriteCombos.Where(s => s.gameObject.activeSelf).Select(s => Enum.Parse<Command>(s.spriteName)).ToArray();
+            Command[] wrong = (Command[])prompt.Clone();
+            wrong[wrong.Length - 1] = wrong[wrong.Length - 1] == Command.Attack1 ? Command.Attack2 : Command.Attack1;
+
+            Attack(p, wrong);
+            Assert.False(p.IsSuperCombo());
+            Assert.True(hud.m_listSpriteCombos[prompt.Length - 1].gameObject.activeSelf);
+            Attack(p, prompt);
+            Assert.True(p.IsSuperCombo());
+            Assert.Equal(0f, p.Status.NormalizeSuperCombo);
+            Assert.All(hud.m_listSpriteCombos, s => Assert.False(s.gameObject.activeSelf));
+            Assert.True(hud.m_containerCombos.gameObject.activeSelf);
+            NoFaults();
+        }
+
+        [Fact]
+        public void Training_prompts_the_weapons_combos_one_by_one_and_after_the_last_the_sparring_fight_starts()
+        {
+            TrainingMgr gm = Quest<TrainingMgr>(1, g => g.sparing = g.keyMothers[0]);
             HUDState_StagePlay hud = Find<HUDState_StagePlay>();
             List<SDataComboAttack> combos = SystemDataMgr.Instance.ComboAttackMgr.Find(ItemType.Blade);
             Assert.True(hud.m_containerTraining.gameObject.activeSelf);
-            Assert.False(hud.m_containerCombos.gameObject.activeSelf);
-            for (int i = 0; i < hud.m_listSpriteTrainings.Count; i++)
+            foreach (SDataComboAttack combo in combos)
             {
-                bool shown = i < combos[0].Combo.Length;
-                Assert.Equal(shown, hud.m_listSpriteTrainings[i].gameObject.activeSelf);
-                Assert.Equal(shown ? combos[0].Combo[i].ToString() : null, shown ? hud.m_listSpriteTrainings[i].spriteName : null);
+                Assert.Equal(combo.Combo.Select(c => c.ToString()), hud.m_listSpriteTrainings.Where(s => s.gameObject.activeSelf).Select(s => s.spriteName));
+                Assert.Equal(Mother.State.Idle, gm.sparing.CurState);
+                Attack(gm.LocalPlayer, combo.Combo);
             }
+            Assert.False(hud.m_containerTraining.gameObject.activeSelf);
+            Assert.True(hud.m_listSpriteCombos[0].gameObject.activeSelf);
+            Assert.Equal(Mother.State.Attack, gm.sparing.CurState);
             NoFaults();
         }
     

@@ -76,19 +76,6 @@ namespace SA2.Tests
 
     public class TitleTests
     {
-        /// <summary>A player whose phone was restarted: the save stores are read from the new data folder.</summary>
-        internal static string Restart()
-        {
-            string dir = Host.Fresh();
-            foreach (string f in new[] { "appData", "userData" })
-            {
-                typeof(SaveDataMgr).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            }
-            GameCore.IsInitialized = false;
-            Player.Instance.IsInitialize = false;
-            return dir;
-        }
-
         /// <summary>Boots as the game does: GameCore waits for the OBB, loads "Title", and the title loads its data.</summary>
         internal static TitleScene Boot()
         {
@@ -108,7 +95,7 @@ namespace SA2.Tests
             SaveDataMgr.WriteUserData("CurQuestIndex", 3);
             SaveDataMgr.WriteUserData("keyUserCoin", 1234);
             SaveDataMgr.SaveUserData();
-            typeof(SaveDataMgr).GetField("userData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Host.Restart();
         }
 
         static void Tap(KeyCode key)
@@ -125,43 +112,36 @@ namespace SA2.Tests
         [InlineData((int)GameLanguage.KR, SystemLanguage.French, GameLanguage.KR)]
         public void Title_starts_GameCore_decides_the_language_loads_the_data_and_dims_Continue_without_a_save(int saved, SystemLanguage system, GameLanguage expected)
         {
-            string dir = Restart();
+            Host.Fresh();
             if (saved >= 0)
             {
                 SaveDataMgr.WriteApplicationData("OptionLanguage", saved);
                 SaveDataMgr.SaveApplicationData();
             }
             Application.systemLanguage = system;
-            try
-            {
-                TitleScene s = Boot();
+            TitleScene s = Boot();
 
-                Assert.True(GameCore.IsInitialized);
-                Assert.Equal(expected, GameCore.optionLanguage);
-                Assert.Equal("Animus2_Text_" + expected, s.title.m_texTitle.mainTexture.name);
-                Assert.Equal("v1.0.1", s.version.text);
-                Assert.Equal(1, SystemDataMgr.Instance.QuestMgr.Find(1).Index);
-                Assert.Equal(expected == GameLanguage.EN ? "Quit" : "[" + expected + "] Quit", Util.LocalizedNameString("EXITGAME"));
-                Assert.True(s.newGame.gameObject.activeSelf);
-                Assert.Equal(0.25f, s.continueGame.widget.alpha);
-                Assert.False(UICamera.Click(s.continueGame.gameObject));
-                Assert.Equal("Event_In", s.hud.m_fsmFadeInOut.Fsm.LastEvent);
+            Assert.True(GameCore.IsInitialized);
+            Assert.Equal(expected, GameCore.optionLanguage);
+            Assert.Equal("Animus2_Text_" + expected, s.title.m_texTitle.mainTexture.name);
+            Assert.Equal("v1.0.1", s.version.text);
+            Assert.Equal(1, SystemDataMgr.Instance.QuestMgr.Find(1).Index);
+            Assert.Equal(expected == GameLanguage.EN ? "Quit" : "[" + expected + "] Quit", Util.LocalizedNameString("EXITGAME"));
+            Assert.True(s.newGame.gameObject.activeSelf);
+            Assert.Equal(0.25f, s.continueGame.widget.alpha);
+            Assert.False(UICamera.Click(s.continueGame.gameObject));
+            Assert.Equal("Event_In", s.hud.m_fsmFadeInOut.Fsm.LastEvent);
 
-                typeof(SaveDataMgr).GetField("appData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-                Assert.True(SaveDataMgr.LoadApplicationData("OptionLanguage", out int kept));
-                Assert.Equal(expected, (GameLanguage)kept);
-                Assert.Empty(UnityHost.Exceptions);
-            }
-            finally
-            {
-                Application.systemLanguage = SystemLanguage.English;
-            }
+            Host.Restart();
+            Assert.True(SaveDataMgr.LoadApplicationData("OptionLanguage", out int kept));
+            Assert.Equal(expected, (GameLanguage)kept);
+            Assert.Empty(UnityHost.Exceptions);
         }
 
         [Fact]
         public void New_game_over_a_save_asks_first_then_saves_quest_1_and_loads_its_stage()
         {
-            Restart();
+            Host.Fresh();
             SaveGame();
             TitleScene s = Boot();
             Assert.Equal(1f, s.continueGame.widget.alpha);
@@ -177,9 +157,11 @@ namespace SA2.Tests
 
             Assert.Equal("StageLoading", UnityHost.ActiveSceneName);
             Assert.Equal("Stage_Main_01", SceneMgr.GetAsyncScene());
-            typeof(SaveDataMgr).GetField("userData", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Host.Restart();
             Assert.True(SaveDataMgr.LoadUserData("CurQuestIndex", out int quest));
             Assert.Equal(1, quest);
+            Assert.True(SaveDataMgr.LoadUserData("UserExp", out int level));
+            Assert.Equal(1, level);
             Assert.True(SaveDataMgr.LoadUserData("keyUserCoin", out int coin));
             Assert.Equal(0, coin);
             Assert.Empty(UnityHost.Exceptions);
@@ -188,7 +170,7 @@ namespace SA2.Tests
         [Fact]
         public void Continue_loads_the_profile_and_goes_to_the_camp()
         {
-            Restart();
+            Host.Fresh();
             SaveGame();
             TitleScene s = Boot();
 
@@ -204,7 +186,7 @@ namespace SA2.Tests
         [Fact]
         public void Back_asks_to_quit_and_confirming_quits()
         {
-            Restart();
+            Host.Fresh();
             TitleScene s = Boot();
 
             Tap(KeyCode.Escape);
@@ -220,7 +202,7 @@ namespace SA2.Tests
         [Fact]
         public void Keyboard_and_pad_move_through_the_menu_and_A_runs_the_chosen_item()
         {
-            Restart();
+            Host.Fresh();
             TitleScene s = Boot();
             var pad = new InputDevice("Pad");
 
@@ -245,7 +227,7 @@ namespace SA2.Tests
         [InlineData(0.9f, 0.3f, "cleanup")]
         public void The_stick_moves_down_the_menu_only_within_60_degrees_of_down(float right, float down, string scene)
         {
-            Restart();
+            Host.Fresh();
             Boot();
             var pad = new InputDevice("Pad");
             pad.SetControl(InputControlType.LeftStickRight, right);

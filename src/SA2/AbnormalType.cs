@@ -96,7 +96,6 @@ namespace SA2
 {
 	public enum ComboType
 	{
-		NONE = -1,
 		Start,
 		Mid,
 		End

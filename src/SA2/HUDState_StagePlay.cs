@@ -1710,9 +1710,9 @@ namespace SA2
 				}
 				else
 				{
-					// A wrong input with a ComboType ends the attempt through FailCombo. A wrong
-					// input of type NONE only refills the queue and leaves m_isPlayingCombo set.
-					if (type != ComboType.NONE)
+					// A wrong Mid or End input ends the attempt through FailCombo. A wrong
+					// Start input only refills the queue and leaves m_isPlayingCombo set.
+					if (type != ComboType.Start)
 						FailCombo();
 					else
 						ResetComboQueue();
@@ -1720,9 +1720,9 @@ namespace SA2
 			}
 			else
 			{
-				// Only a NONE-type input that matches the first step can start an attempt. Any
+				// Only a Start input that matches the first step can start an attempt. Any
 				// other input is ignored while no attempt is running.
-				if (type == ComboType.NONE)
+				if (type == ComboType.Start)
 				{
 					// 입력 할 때마다 리스트 앞 단의 콤보와 비교 / 맞추면 입력 진행도 증가
 					if (m_queueCombos.Peek().Equals(command))

@@ -984,6 +984,13 @@ namespace SA2
 							}
 							break;
 
+						case ActionType.Direct:
+							{
+								instance_tm.parent = go_tm.parent;
+								action = instance.AddComponent<DirectAction>();
+							}
+							break;
+
 						case ActionType.Shot:
 							{
 								instance_tm.parent = null;

@@ -19,13 +19,11 @@ namespace SA2
 
         static Dictionary<string, object> appData;
         static Dictionary<string, object> userData;
-        static string dataPath;
 
         static Dictionary<string, object> AppData
         {
             get
             {
-                CheckPath();
                 if (appData == null)
                 {
                     appData = ReadFile(appDataFile);
@@ -38,25 +36,11 @@ namespace SA2
         {
             get
             {
-                CheckPath();
                 if (userData == null)
                 {
                     userData = ReadFile(userDataFile);
                 }
                 return userData;
-            }
-        }
-
-        /// <summary>
-        /// Another data folder (the host gave the player a new one) holds other stores.
-        /// </summary>
-        static void CheckPath()
-        {
-            if (dataPath != Application.persistentDataPath)
-            {
-                dataPath = Application.persistentDataPath;
-                appData = null;
-                userData = null;
             }
         }
 

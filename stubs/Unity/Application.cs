@@ -65,6 +65,7 @@ namespace UnityEngine
         {
             OpenedUrls.Clear();
             HasQuit = false;
+            systemLanguage = SystemLanguage.English;
         }
     }
 

@@ -117,10 +117,11 @@ namespace UnityEngine
 
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        // The step after FixedUpdate: an enabled trigger overlapping another enabled collider sends OnTriggerEnter
+        // The step after FixedUpdate: the bodies move, then an enabled trigger overlapping another enabled collider sends OnTriggerEnter
         // (then OnTriggerStay while they overlap, OnTriggerExit once apart) to the scripts of both objects.
         internal static void Step()
         {
+            Rigidbody.Step(Time.deltaTime);
             Collider[] all = Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled);
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider a in all)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rigidbody: keeps the body settings the game writes.
+// Stand-in for Unity's Rigidbody: keeps the body settings the game writes and moves a body that is not kinematic by its velocity, under gravity when useGravity.
 namespace UnityEngine
 {
     public enum RigidbodyInterpolation
@@ -17,5 +17,21 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
 
         public Vector3 velocity { get; set; }
+
+        // The physics step: each body that is not kinematic falls and moves for the frame's time.
+        internal static void Step(float deltaTime)
+        {
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            {
+                if (!body.isKinematic)
+                {
+                    if (body.useGravity)
+                    {
+                        body.velocity += new Vector3(0f, -9.81f, 0f) * deltaTime;
+                    }
+                    body.transform.position += body.velocity * deltaTime;
+                }
+            }
+        }
     }
 }
