@@ -83,6 +83,23 @@ namespace SA2.Tests
         }
     
         [Fact]
+        public void Achievements_screen_shows_the_confirm_hint_for_a_pad_only_and_hides_when_left()
+        {
+            HudMainMenuMng mng = Menu();
+            var screen = mng.State<HUDState_MenuAcheivement>();
+            // No button enters this screen yet (the quest board's handler is empty): it is entered by name.
+            mng.SetState("MenuAcheivement");
+            Assert.Equal("Event_ConfirmOff", mng.m_fsmPadControl.Fsm.LastEvent);
+            var pad = new InControl.InputDevice("Pad");
+            pad.SetControl(InControl.InputControlType.DPadUp, 1f);
+            UnityHost.Frame();
+            Assert.Equal("Event_ConfirmOn", mng.m_fsmPadControl.Fsm.LastEvent);
+            mng.SetState("MainMenu");
+            Assert.False(screen.m_widget.gameObject.activeSelf);
+            NoFaults();
+        }
+
+        [Fact]
         public void MainMenu_New_Game_plus_after_its_confirmation_and_exit_after_its_own()
         {
             HudMainMenuMng mng = Menu();
