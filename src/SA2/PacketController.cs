@@ -28,7 +28,6 @@ namespace SA2
     public class JsonResult_ItemConfirm
     {
         public int error_code;
-        public int item_index;
     }
 
     /// <summary>
@@ -92,7 +91,6 @@ namespace SA2
         public void ItemConfirm(string token, int itemIndex, Action<JsonResult_ItemConfirm> callback)
         {
             JsonResult_ItemConfirm result = new JsonResult_ItemConfirm();
-            result.item_index = itemIndex;
             result.error_code = CanSend() ? ErrorRefused : ErrorNoServer;
             callback(result);
         }

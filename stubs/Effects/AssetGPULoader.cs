@@ -1,15 +1,12 @@
-// Stand-in for the GPU warm-up script (the game's copy with Init): keeps the camera it is given; there is no GPU to upload to here.
+// Stand-in for the GPU warm-up script (the game's copy with Init): there is no GPU to upload to here, so Init keeps nothing.
 using UnityEngine;
 
 namespace SA2
 {
     public class AssetGPULoader : MonoBehaviour
     {
-        public Camera cam;
-
         public void Init(Camera cam)
         {
-            this.cam = cam;
         }
     }
 }

@@ -40,15 +40,11 @@ namespace BeautifulDissolves
     // Dissolves the materials of the renderer on its game object.
     public class Dissolve : MonoBehaviour
     {
-        public bool dissolving { get; private set; }
-
         public void TriggerDissolve(bool destroyOnComplete, bool disableOnComplete, AnimationCurve curve, float startPercent, float time, float speed)
         {
             StopAllCoroutines();
-            dissolving = true;
             StartCoroutine(DissolveHelper.CurveDissolve(GetComponent<Renderer>().materials, curve, time, startPercent, speed, delegate ()
             {
-                dissolving = false;
                 if (destroyOnComplete)
                 {
                     Destroy(gameObject);
@@ -64,7 +60,6 @@ namespace BeautifulDissolves
         public void Reset()
         {
             StopAllCoroutines();
-            dissolving = false;
             DissolveHelper.SetAmount(GetComponent<Renderer>().materials, 0f);
         }
     }

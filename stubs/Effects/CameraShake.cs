@@ -1,4 +1,4 @@
-// Stand-in for Camera Shake's CameraShake: keeps the shake requests made on each enabled component; no camera moves.
+// Stand-in for Camera Shake's CameraShake: the enabled components the game asks to shake; no camera moves.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ namespace Thinksquirrel.CShake
         private static readonly List<CameraShake> enabledShakes = new List<CameraShake>();
 
         public float distance;
-        public int shakeCount;
 
         // Every enabled CameraShake.
         public static CameraShake[] GetComponents()
@@ -19,7 +18,6 @@ namespace Thinksquirrel.CShake
 
         public void Shake()
         {
-            shakeCount++;
         }
 
         private void OnEnable()

@@ -20,11 +20,6 @@ namespace InControl
             get { return LastValue != 0f; }
         }
 
-        public bool IsPressed
-        {
-            get { return State; }
-        }
-
         public bool WasPressed
         {
             get { return State && !LastState; }
@@ -48,12 +43,7 @@ namespace InControl
 
         internal PlayerAction(string name, PlayerActionSet owner)
         {
-            Name = name;
-            Owner = owner;
         }
-
-        public string Name { get; private set; }
-        public PlayerActionSet Owner { get; private set; }
 
         // The kind of binding that last gave this action input.
         public BindingSourceType LastInputType { get; private set; }
@@ -123,19 +113,9 @@ namespace InControl
             get { return X != 0f || Y != 0f; }
         }
 
-        public bool IsPressed
-        {
-            get { return State; }
-        }
-
         public bool WasPressed
         {
             get { return State && !LastState; }
-        }
-
-        public bool WasReleased
-        {
-            get { return !State && LastState; }
         }
 
         // A vector longer than 1 (two directions at once) is cut down to length 1.

@@ -14,8 +14,6 @@ public class UIButtonColor : UIWidgetContainer
     // The object whose sprite shows the state; the button's own object when not set.
     public GameObject tweenTarget;
 
-    public State state { get; private set; }
-
     // A button takes clicks while it is enabled and its collider is on.
     public bool isEnabled
     {
@@ -41,7 +39,6 @@ public class UIButtonColor : UIWidgetContainer
 
     public virtual void SetState(State state, bool instant)
     {
-        this.state = state;
     }
 
     protected virtual void OnEnable()

@@ -6,14 +6,10 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public Vector2 pos;
-        public GameObject current;
-        public GameObject pressed;
     }
 
     // The touch whose events are being sent; null outside them.
     public static MouseOrTouch currentTouch;
-    public static GameObject hoveredObject;
-    public static GameObject selectedObject;
 
     // A tap at screen point pos on go. It lands only on an active object whose collider, if it
     // has one, is on. Returns whether it landed.
@@ -24,9 +20,7 @@ public class UICamera : MonoBehaviour
         {
             return false;
         }
-        currentTouch = new MouseOrTouch { pos = pos, current = go, pressed = go };
-        hoveredObject = go;
-        selectedObject = go;
+        currentTouch = new MouseOrTouch { pos = pos };
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

@@ -10,8 +10,6 @@ public class UICenterOnChild : MonoBehaviour
 
     private UIScrollView mScrollView;
 
-    public GameObject centeredObject { get; private set; }
-
     void OnEnable()
     {
         mScrollView = GetComponentInParent<UIScrollView>();
@@ -55,7 +53,6 @@ public class UICenterOnChild : MonoBehaviour
         {
             return;
         }
-        centeredObject = closest.gameObject;
         Vector3 offset = center - closestPos;
         if (mScrollView.movement == UIScrollView.Movement.Horizontal)
         {

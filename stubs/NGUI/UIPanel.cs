@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIPanel: alpha, depth and the clip region that a scroll view moves with clipOffset.
+// Stand-in for NGUI's UIPanel: the clip region that a scroll view moves with clipOffset.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -9,20 +9,11 @@ public class UIPanel : UIRect
         SoftClip
     }
 
-    public int depth;
     public Clipping clipping = Clipping.None;
 
     // The clipped area in the panel's own space (corner and size), before clipOffset is added.
     public Rect baseClipRegion;
     public Vector2 clipOffset;
-
-    private float mAlpha = 1f;
-
-    public override float alpha
-    {
-        get { return mAlpha; }
-        set { mAlpha = Mathf.Clamp(value, 0f, 1f); }
-    }
 
     // The visible area in the panel's own space: the clip region moved by clipOffset.
     internal Vector2 viewMin

@@ -135,11 +135,6 @@ public class UIScrollView : MonoBehaviour
         RestrictWithinBounds(true, canMoveHorizontally, canMoveVertically);
     }
 
-    public void Drag(Vector2 delta)
-    {
-        MoveRelative(new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f));
-    }
-
     // On release the view recentres on a child, or is pulled back inside the content.
     public void Press(bool pressed)
     {
@@ -198,22 +193,6 @@ public class UIDragScrollView : MonoBehaviour
         if (scrollView != null && enabled)
         {
             scrollView.Press(pressed);
-        }
-    }
-
-    void OnDrag(Vector2 delta)
-    {
-        if (scrollView != null && enabled)
-        {
-            scrollView.Drag(delta);
-        }
-    }
-
-    void OnScroll(float delta)
-    {
-        if (scrollView != null && enabled)
-        {
-            scrollView.Scroll(delta);
         }
     }
 }

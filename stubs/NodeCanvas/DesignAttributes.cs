@@ -1,4 +1,4 @@
-// Stand-in for ParadoxNotion's design attributes: editor hints on tasks and their fields, kept as given.
+// Stand-in for ParadoxNotion's design attributes: editor hints on tasks and their fields, which keep nothing.
 using System;
 
 namespace ParadoxNotion.Design
@@ -11,22 +11,16 @@ namespace ParadoxNotion.Design
     [AttributeUsage(AttributeTargets.Class)]
     public class CategoryAttribute : Attribute
     {
-        public readonly string category;
-
         public CategoryAttribute(string category)
         {
-            this.category = category;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class DescriptionAttribute : Attribute
     {
-        public readonly string description;
-
         public DescriptionAttribute(string description)
         {
-            this.description = description;
         }
     }
 
@@ -38,11 +32,8 @@ namespace ParadoxNotion.Design
     [AttributeUsage(AttributeTargets.Class)]
     public class NameAttribute : Attribute
     {
-        public readonly string name;
-
         public NameAttribute(string name)
         {
-            this.name = name;
         }
     }
 
@@ -54,13 +45,8 @@ namespace ParadoxNotion.Design
     [AttributeUsage(AttributeTargets.Field)]
     public class SliderFieldAttribute : Attribute
     {
-        public readonly float left;
-        public readonly float right;
-
         public SliderFieldAttribute(float left, float right)
         {
-            this.left = left;
-            this.right = right;
         }
     }
 }

@@ -10,8 +10,6 @@ namespace NodeCanvas.Framework
     {
         private bool initialized;
 
-        public IBlackboard blackboard { get; private set; }
-
         protected virtual string info
         {
             get
@@ -35,7 +33,6 @@ namespace NodeCanvas.Framework
         // would) to the blackboard, then the agent, then OnInit the first time.
         internal bool Bind(Component owner, IBlackboard bb)
         {
-            blackboard = bb;
             for (Type t = GetType(); t != typeof(Task); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -66,11 +63,6 @@ namespace NodeCanvas.Framework
                 }
             }
             return true;
-        }
-
-        public override string ToString()
-        {
-            return info;
         }
     }
 }

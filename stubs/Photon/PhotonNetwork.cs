@@ -100,7 +100,6 @@ public static class PhotonNetwork
             player.ID = 1;
             players.Clear();
             players.Add(player);
-            Raise(delegate (Photon.PunBehaviour b) { b.OnCreatedRoom(); });
             Raise(delegate (Photon.PunBehaviour b) { b.OnJoinedRoom(); });
         });
         return true;

@@ -23,13 +23,11 @@ namespace ExitGames.Client.Photon
 
 public class PhotonPlayer
 {
-    public string NickName;
     public object TagObject;
 
     public PhotonPlayer(int actorID, string nickName)
     {
         ID = actorID;
-        NickName = nickName;
         CustomProperties = new ExitGames.Client.Photon.Hashtable();
     }
 

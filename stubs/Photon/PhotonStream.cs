@@ -26,9 +26,4 @@ public class PhotonStream
     {
         return data.Dequeue();
     }
-
-    public object[] ToArray()
-    {
-        return data.ToArray();
-    }
 }

@@ -19,16 +19,6 @@ public class PunRPC : Attribute
 
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly double timestamp;
-    public readonly PhotonView photonView;
-
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
-    {
-        sender = player;
-        this.timestamp = timestamp;
-        photonView = view;
-    }
 }
 
 public class PhotonView : Photon.MonoBehaviour
@@ -92,7 +82,7 @@ public class PhotonView : Photon.MonoBehaviour
     /// </summary>
     private void ExecuteRpc(string methodName, object[] parameters)
     {
-        PhotonMessageInfo info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        PhotonMessageInfo info = new PhotonMessageInfo();
         bool found = false;
 
         foreach (UnityEngine.MonoBehaviour behaviour in GetComponents<UnityEngine.MonoBehaviour>())

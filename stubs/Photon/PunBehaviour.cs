@@ -19,10 +19,6 @@ namespace Photon
         {
         }
 
-        public virtual void OnCreatedRoom()
-        {
-        }
-
         public virtual void OnJoinedRoom()
         {
         }

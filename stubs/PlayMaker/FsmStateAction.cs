@@ -6,17 +6,10 @@ namespace HutongGames.PlayMaker
     public abstract class FsmStateAction
     {
         public Fsm Fsm { get; private set; }
-        public FsmState State { get; private set; }
         public bool Finished { get; internal set; }
-
-        public GameObject Owner
-        {
-            get { return Fsm.GameObject; }
-        }
 
         internal void Init(FsmState state)
         {
-            State = state;
             Fsm = state.Fsm;
         }
 

@@ -6,7 +6,6 @@ namespace HutongGames.PlayMaker
 {
     public abstract class NamedVariable
     {
-        public string Name;
     }
 
     public class FsmBool : NamedVariable
@@ -103,7 +102,7 @@ namespace HutongGames.PlayMaker
             NamedVariable v;
             if (!m_vars.TryGetValue(name, out v))
             {
-                v = new T { Name = name };
+                v = new T();
                 m_vars.Add(name, v);
             }
             return (T)v;

@@ -21,7 +21,6 @@ namespace PathologicalGames
                 return pool;
             }
             pool = new GameObject(poolName + "Pool").AddComponent<SpawnPool>();
-            pool.poolName = poolName;
             this[poolName] = pool;
             return pool;
         }

@@ -6,7 +6,6 @@ namespace PathologicalGames
 {
     public class SpawnPool : MonoBehaviour
     {
-        public string poolName = string.Empty;
         public Dictionary<string, PrefabPool> prefabPools = new Dictionary<string, PrefabPool>();
 
         private bool keepOnLoad;

@@ -53,11 +53,6 @@ namespace SA.iOS.GameKit
 
     public class ISN_GKSavedGameLoadResult : SA_Result
     {
-        public ISN_GKSavedGameLoadResult(byte[] data)
-        {
-            BytesArrayData = data;
-        }
-
         public ISN_GKSavedGameLoadResult(SA_Error error) : base(error)
         {
         }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public string tag
         {
             get { return gameObject.tag; }
-            set { gameObject.tag = value; }
         }
 
         public bool CompareTag(string tag)
@@ -41,11 +40,6 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObject.GetComponentsInChildren<T>();
@@ -64,21 +58,6 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, value, options);
         }
     }
 
@@ -133,11 +112,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
@@ -149,11 +123,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             invokes.Add(new UnityHost.PendingInvoke { method = methodName, due = Time.time + time, repeat = -1f });
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            invokes.Add(new UnityHost.PendingInvoke { method = methodName, due = Time.time + time, repeat = repeatRate });
         }
 
         public void CancelInvoke()
@@ -174,11 +143,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName)
         {
             return invokes.Exists(i => i.method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

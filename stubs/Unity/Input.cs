@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys and axes that the host sets, read by the game during the next frame.
+// Stand-in for Unity's Input: keys that the host sets, read by the game during the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,9 +20,7 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> wanted = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         /// <summary>Host: holds a key down (or lets it go) from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool pressed)
@@ -37,23 +35,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host: sets an axis value from the next frame on.</summary>
-        public static void SetAxis(string axisName, float value)
-        {
-            axes[axisName] = value;
-        }
-
         internal static void BeginFrame()
         {
-            down.Clear();
             up.Clear();
-            foreach (KeyCode k in wanted)
-            {
-                if (!held.Contains(k))
-                {
-                    down.Add(k);
-                }
-            }
             foreach (KeyCode k in held)
             {
                 if (!wanted.Contains(k))
@@ -69,9 +53,7 @@ namespace UnityEngine
         {
             held.Clear();
             wanted.Clear();
-            down.Clear();
             up.Clear();
-            axes.Clear();
         }
 
         public static bool GetKey(KeyCode key)
@@ -79,24 +61,9 @@ namespace UnityEngine
             return held.Contains(key);
         }
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return up.Contains(key);
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return axes.TryGetValue(axisName, out float v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
         }
     }
 }

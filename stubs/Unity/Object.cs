@@ -148,11 +148,6 @@ namespace UnityEngine
             return (T)UnityHost.Clone(original, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)UnityHost.Clone(original, parent);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Instantiate(original, position, rotation, null);

@@ -17,7 +17,6 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool buildingAsset;
-        internal static bool inEndOfFrame;
 
         internal class PendingInvoke
         {
@@ -148,7 +147,6 @@ namespace UnityEngine
                     Call(b, "LateUpdate", null);
                 }
             }
-            inEndOfFrame = true;
             foreach (MonoBehaviour m in Live().OfType<MonoBehaviour>())
             {
                 foreach (Coroutine co in m.coroutines.ToArray())
@@ -156,7 +154,6 @@ namespace UnityEngine
                     co.Resume(true);
                 }
             }
-            inEndOfFrame = false;
             foreach (var pair in destroyQueue.ToArray())
             {
                 if (pair.Value <= Time.time)

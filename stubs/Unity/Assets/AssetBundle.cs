@@ -47,11 +47,6 @@ namespace UnityEngine
             return LoadAsset(name, typeof(Object));
         }
 
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return LoadAsset(name, typeof(T)) as T;
-        }
-
         /// <summary>
         /// The same asset comes back on each call until the bundle is unloaded. A missing asset, or one
         /// that is not of the asked type, gives null.

@@ -17,11 +17,6 @@ namespace UnityEngine
             registered[path] = asset;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;

@@ -27,7 +27,5 @@ namespace UnityEngine
         {
             return (byte)Math.Round(Mathf.Clamp(f, 0f, 1f) * 255f);
         }
-
-        public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
     }
 }

@@ -64,7 +64,7 @@ namespace UnityEngine
 
         public AnimatorUpdateMode updateMode { get; set; }
 
-        public float speed { get; set; } = 1f;
+        public float speed { get; } = 1f;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 

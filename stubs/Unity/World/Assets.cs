@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public int subMeshCount { get; set; } = 1;
+        public int subMeshCount { get; } = 1;
     }
 
     public class Texture : Object

@@ -1,4 +1,4 @@
-// Stand-in for Unity's inspector and component attributes: they only carry what is written in them.
+// Stand-in for Unity's inspector and component attributes: only RequireComponent carries what is written in it.
 using System;
 
 namespace UnityEngine
@@ -10,34 +10,23 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
-        public readonly float height;
-
         public SpaceAttribute(float height)
         {
-            this.height = height;
         }
     }
 
     public class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
@@ -53,11 +42,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public class AddComponentMenu : Attribute
     {
-        public readonly string componentMenu;
-
         public AddComponentMenu(string menuName)
         {
-            componentMenu = menuName;
         }
     }
 

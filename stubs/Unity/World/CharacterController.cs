@@ -8,9 +8,9 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
-        public float height { get; set; } = 2f;
+        public float height { get; } = 2f;
 
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; } = 0.5f;
 
         public float skinWidth { get; set; } = 0.08f;
 
