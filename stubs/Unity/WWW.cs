@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW: a real HTTP GET. Every address goes to WWW.Redirect (this machine),
+// Stand-in for Unity's WWW: a real HTTP GET. Every address goes to WWW.Redirect (a host setting: by default this machine),
 // keeping its path, so no run reaches the address the game names.
 using System;
 using System.Net.Http;
@@ -11,7 +11,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         /// <summary>Scheme and host that replace those of every requested address.</summary>
-        public static string Redirect { get; } = "http://127.0.0.1:8089";
+        public static string Redirect { get; set; } = "http://127.0.0.1:8089";
 
         readonly Task<string> request;
 
