@@ -661,6 +661,46 @@ namespace SA2.Tests
             Assert.Equal("Hit_01", hit.GetComponent<PlayAudio>().audioName);
             NoFaults();
         }
+
+        [Fact]
+        public void A_struck_monster_flashes_its_meshes_and_fades_back_and_its_render_queues_are_set_slot_by_slot()
+        {
+            Host.Fresh();
+            Host.LoadData();
+            CombatScene.PlayerPrefab<BladePlayerAnimation>("Blade");
+            PlayerController p = CombatScene.Single(30000, Vector3.zero).LocalPlayer;
+            var glow = new Color(0.1f, 0.1f, 0.1f, 1f);
+            GameObject prefab = CombatScene.CharacterPrefab<MonsterController, MonsterAnimation>("Ghoul", "Attack1", new NodeCanvas.Framework.Task[0], model =>
+            {
+                model.transform.parent.gameObject.AddComponent<BlinkOnDamage>();
+                model.transform.parent.gameObject.AddComponent<SetRenderQueue>();
+                var mesh = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
+                mesh.transform.SetParent(model.transform, false);
+                mesh.materials = new[] { new Material(mesh.material), new Material(mesh.material) };
+                mesh.material.SetColor("_EmissionColor", glow);
+                new GameObject("Slash") { tag = "Particle" }.AddComponent<MeshRenderer>().transform.SetParent(model.transform, false);
+            });
+            MonsterController m = CombatScene.Monster(10003, new Vector3(0f, 0f, 1.6f), -Vector3.forward, prefab);
+            Renderer body = Util.FindRecursively(m.transform, "Body").GetComponent<Renderer>();
+            Renderer slash = Util.FindRecursively(m.transform, "Slash").GetComponent<Renderer>();
+            Assert.Equal(new[] { 3000, 2000 }, body.materials.Select(x => x.renderQueue));
+            Assert.Equal(3000, slash.material.renderQueue);
+
+            UnityHost.RunFrames(90);
+            float hp = m.HP.health;
+            for (int i = 0; i < 30 && m.HP.health == hp; i++)
+            {
+                p.SetCommand(Vector2.zero, i < 3 ? Command.Attack1 : Command.None);
+                UnityHost.Frame();
+            }
+            UnityHost.Frame();
+            Color flash = body.material.GetColor("_EmissionColor");
+            Assert.True(m.HP.health < hp && flash.r > 1f && flash.b < flash.r, flash.ToString());
+            UnityHost.RunSeconds(0.3f);
+            Assert.Equal(glow, body.material.GetColor("_EmissionColor"));
+            Assert.False(slash.material.HasProperty("_EmissionColor"));
+            NoFaults();
+        }
     
         [Theory]
         [InlineData(0, "0", 0)]
