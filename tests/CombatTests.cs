@@ -283,14 +283,16 @@ namespace SA2.Tests
         }
 
         [Theory]
-        [InlineData("Attack1", false, 36f, 5f)]
-        [InlineData("Attack3", false, 54f, 5f)]
-        [InlineData("Attack1", true, 54f, 10f)]
-        public void A_blow_deals_attack_times_rate_less_at_least_a_tenth_for_defense_and_half_again_in_a_super_combo(string action, bool super, float damage, float rage)
+        [InlineData("Attack1", false, 36f, 5f, 25f)]
+        [InlineData("Attack3", false, 54f, 5f, 35f)]
+        [InlineData("Attack1", true, 54f, 10f, 75f)]
+        public void A_blow_deals_attack_times_rate_less_at_least_a_tenth_for_defense_and_half_again_in_a_super_combo(string action, bool super, float damage, float rage, float stability)
         {
             PlayerController p = Fresh("Blade", 30000, typeof(BladePlayerAnimation), action);
             MonsterController m = Monster(10003, new Vector3(0f, 0f, 1.6f), -Vector3.forward);
             p.OnEventSetCombo += (type, cmd) => super;
+            float force = 0f;
+            m.OnEventDamageGauge = (affect, ability, monster) => force = ((Affect_Damage)affect).GetStabilityDamage();
             Hold(p, Vector2.zero, Command.None, 90);
             float gauge = p.Status.NormalizeSuperCombo;
             Hold(p, Vector2.zero, Command.Attack1, 3);
@@ -298,6 +300,7 @@ namespace SA2.Tests
             Assert.True(super ? p.Status.NormalizeSuperCombo == 0f : p.Status.NormalizeSuperCombo > gauge);
             Assert.Equal(m.HP.maxHealth - damage, m.HP.health);
             Assert.Equal(rage, p.Rage.rage);
+            Assert.Equal(stability, force);
         }
 
         [Fact]
@@ -407,6 +410,28 @@ namespace SA2.Tests
             Assert.True(hit);
             Assert.False(p.IsPartAttacking || boss.IsPartAttacking || boss.Status.IsGroggy || weak.IsOn);
             Assert.Equal(hp - boss.HP.maxHealth * 0.1f, boss.HP.health, 0);
+            Assert.Empty(UnityHost.Exceptions);
+        }
+
+        [Fact]
+        public void A_groggy_monster_comes_round_when_its_groggy_ends_and_builds_it_up_again()
+        {
+            PlayerController p = Fresh("Blade", 30000, typeof(BladePlayerAnimation));
+            MonsterController m = Monster(10003, new Vector3(0f, 0f, 1.6f), -Vector3.forward);
+            for (int i = 0; i < 900 && !m.Status.IsGroggy; i++)
+            {
+                Hold(p, Vector2.zero, i % 60 < 50 ? Command.Attack1 : Command.None, 1);
+            }
+            Assert.True(m.Status.IsGroggy);
+            Hold(p, Vector2.zero, Command.None, 150);
+            Assert.False(m.Status.IsGroggy);
+            Assert.True(m.CharacterAnimation.IsNeutral());
+
+            for (int i = 0; i < 60 && m.Status.NormalizeGroggy == 0f; i++)
+            {
+                Hold(p, Vector2.zero, Command.Attack1, 1);
+            }
+            Assert.True(m.Status.NormalizeGroggy > 0f);
             Assert.Empty(UnityHost.Exceptions);
         }
 

@@ -239,9 +239,11 @@ namespace SA2.Tests
             Assert.Equal(GameMgr.GameProcess.Init, gm.CurProcess);
             Assert.Null(gm.LocalPlayer);
 
+            Player.Instance.Level = 33;
             PhotonPlayer other = SecondPlayer(gm, TeamType.Blue);
             MoveController remote = gm.FindSpawnedController(2001);
             Assert.Equal(GameMgr.GameProcess.Play, gm.CurProcess);
+            Assert.Equal(33, gm.LocalPlayer.Level);
             Assert.Equal("Player_2", remote.name);
             Assert.True(remote.gameObject.activeSelf && gm.LocalPlayer.gameObject.activeSelf);
 

@@ -290,8 +290,9 @@ namespace SA2.Tests
         [Fact]
         public void Quest_level_loads_through_StageLoading_plays_and_ends_in_success_when_the_key_mother_dies()
         {
-            QuestMgr gm = Quest<QuestMgr>(1);
+            QuestMgr gm = Quest<QuestMgr>(1, g => Player.Instance.Level = 12);
             HUDState_StagePlay hud = Find<HUDState_StagePlay>();
+            Assert.Equal(12, gm.LocalPlayer.Level);
             Assert.Equal(new[] { "Init", "Create", "Play" }, UnityHost.Log.FindAll(l => l.Contains("set game process ")).ConvertAll(l => l.Substring(l.LastIndexOf(' ') + 1)));
             Assert.Equal(30000, gm.LocalPlayerSpawner.GetWeaponData().Index);
             Assert.NotNull(Util.FindRecursively(gm.LocalPlayer.CachedTransform, "Novice_Upper"));
@@ -366,10 +367,14 @@ namespace SA2.Tests
 
             Mother mother = gm.keyMothers[0];
             mother.OnAttack();
+            gm.LocalPlayer.CachedTransform.position = new Vector3(3f, 0f, -0.5f);
+            gm.LocalPlayer.HP.SetHealth(gm.LocalPlayer.HP.maxHealth / 2f);
             Click(play.m_controlPause);
             Click(pause.m_btRetry);
             Assert.Same(play, hud.GetCurState());
             Assert.Equal(Mother.State.Idle, mother.CurState);
+            Assert.Equal(gm.playerSpawner.transform.position, gm.LocalPlayer.CachedTransform.position);
+            Assert.Equal(1f, gm.LocalPlayer.HP.NormalizedHP);
             Assert.True(mother.GetComponentInChildren<MonsterSpawner>().SpawnedController.IsAlive);
 
             Click(play.m_controlPause);
@@ -642,6 +647,9 @@ namespace SA2.Tests
             GameObject prefab = UnityHost.CreateAsset("Hit", go =>
             {
                 go.tag = "Particle";
+                UILabel label = go.AddComponent<UILabel>();
+                label.text = "hit";
+                go.AddComponent<UpperLabel>().m_label = label;
                 go.AddComponent<PlayAudio>().audioName = "Hit_01";
                 var light = new GameObject("Light_Effect");
                 light.transform.SetParent(go.transform, false);
@@ -650,6 +658,7 @@ namespace SA2.Tests
             GameObject hit = Pools.Acquire(prefab, new Vector3(1f, 2f, 3f), Quaternion.identity);
             Assert.Equal(new Vector3(1f, 2f, 3f), hit.transform.position);
             hit.GetComponent<PlayAudio>().audioName = "Changed";
+            hit.GetComponent<UILabel>().text = "Changed";
             UnityHost.RunSeconds(0.9f);
             Assert.Equal(GameCore.UseParticleLight, Util.FindRecursively(hit.transform, "Light_Effect") != null);
             Assert.True(hit.activeSelf);
@@ -659,6 +668,7 @@ namespace SA2.Tests
             Assert.Same(hit, Pools.Acquire(prefab, Vector3.zero, Quaternion.identity));
             Assert.True(hit.activeSelf);
             Assert.Equal("Hit_01", hit.GetComponent<PlayAudio>().audioName);
+            Assert.Equal("HIT", hit.GetComponent<UILabel>().text);
             NoFaults();
         }
 

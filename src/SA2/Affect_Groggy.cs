@@ -29,6 +29,7 @@ namespace SA2
         {
             base.Stop();
             target.ReleaseGroggy();
+            target.Status.EndGroggy();
             Debug.Log("End Groggy " + Time.realtimeSinceStartup);
         }
     }

@@ -601,6 +601,7 @@ namespace SA2
             
 			if (this.localPlayer != null) 
 			{
+				this.LocalPlayerSpawner.Reset();
 				this.LocalPlayerSpawner.Spawn();
                 
 				this.localPlayer.CharacterAnimation.Revive();

@@ -2059,7 +2059,7 @@ namespace SA2
 
 		public virtual float GetForce()
 		{
-			return 0f;
+			return ability.Force;
 		}
 
 		public virtual int GetHostileLayers()

@@ -156,7 +156,7 @@ namespace SA2
             // Player names count from 1. Slot 0 gives Player_1.
             string player_name = Util.AppendString("Player_", spawner_index + 1);
             
-            this.LocalPlayerSpawner.SetPlayerInfo(true, team_type, this.playerLevel, player_name, Player.Instance.InvenMgr.GetEquippedItems());
+            this.LocalPlayerSpawner.SetPlayerInfo(true, team_type, Player.Instance.Level, player_name, Player.Instance.InvenMgr.GetEquippedItems());
 
             this.CreateGame();
 
@@ -168,7 +168,7 @@ namespace SA2
                     spawned_photon_view.owner.TagObject = this.localPlayer;
 
                     // 모든 플레이어가 로컬 플레이어의 포톤 정보로 로컬 플레이어를 생성한다.
-                    this.photonView.RPC("RPC_SpawnRemotePlayer", PhotonTargets.Others, spawned_photon_view.viewID, spawner_index, team_type, this.playerLevel, player_name);
+                    this.photonView.RPC("RPC_SpawnRemotePlayer", PhotonTargets.Others, spawned_photon_view.viewID, spawner_index, team_type, Player.Instance.Level, player_name);
 
                     if (NetworkMgr.IsMasterClient())
                     {

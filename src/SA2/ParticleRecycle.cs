@@ -174,7 +174,7 @@ namespace SA2
 					MethodInfo method = monoType.GetMethod("Start", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 					if(method != null)
 					{
-						monoType.InvokeMember("Start", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.InvokeMethod, null, mono, null);
+						monoType.InvokeMember("Start", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod, null, mono, null);
 					}
 				}
 				else

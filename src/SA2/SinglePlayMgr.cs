@@ -101,7 +101,7 @@ namespace SA2
             localPlayerSpawnerIndex = 0;
 
             string player_id = Util.AppendString("Player_", localPlayerSpawnerIndex + 1);
-            LocalPlayerSpawner.SetPlayerInfo(true, TeamType.Blue, playerLevel, player_id, Player.Instance.InvenMgr.GetEquippedItems());
+            LocalPlayerSpawner.SetPlayerInfo(true, TeamType.Blue, Player.Instance.Level, player_id, Player.Instance.InvenMgr.GetEquippedItems());
 
             base.CreateGame();
         }
