@@ -83,9 +83,10 @@ namespace SA2.Tests
                 c.RingPosition = new Vector3(-0.889f, 0f, 0f);
             });
 
-            var touch = new InControl.Touch { position = new Vector2(320f, 360f) };
+            // On the ring, a quarter across the screen at mid height, then down to the bottom edge.
+            var touch = new InControl.Touch { position = new Vector2(Screen.width / 4f, Screen.height / 2f) };
             stick.TouchBegan(touch);
-            touch.position = new Vector2(320f, 0f);
+            touch.position = new Vector2(Screen.width / 4f, 0f);
             stick.TouchMoved(touch);
             UnityHost.Frame();
             Assert.Equal(-1f, stick.Value.y, 3);

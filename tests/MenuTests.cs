@@ -461,9 +461,13 @@ namespace SA2.Tests
             MenuScene.Click(set.m_btService);
             Assert.True(GooglePlayManager.Instance.AchievementsUIShown);
             MenuScene.Click(set.m_btRestore);
+            Assert.Equal("Event_End", mng.m_fsmFadeInOut.Fsm.LastEvent);
+            MenuScene.Click(mng.State<HUDState_PopupConfirm>().m_btConfirm);
+            Assert.Same(set, mng.GetCurState());
             Assert.True(Player.Instance.ManagerContents.IsLockedMenu(MenuType.DLC1));
 
             MenuScene.Click(set.m_btQualityHigh);
+            MenuScene.Click(set.m_btFrameMax);
             MenuScene.Click(set.m_btInvertAxisOff);
             MenuScene.Click(set.m_listLanguages[(int)GameLanguage.KR]);
             MenuScene.Click(set.m_btConfirm);
@@ -474,6 +478,7 @@ namespace SA2.Tests
             Assert.Equal("Title", UnityHost.ActiveSceneName);
             Assert.True(SaveDataMgr.LoadApplicationData("GraphicsLevel", out int level));
             Assert.Equal(GraphicsLevel.High, (GraphicsLevel)level);
+            Assert.Equal(60, Application.targetFrameRate);
             Assert.True(SaveDataMgr.LoadApplicationData("OptionInvertCamera", out bool invert));
             Assert.False(invert);
             Assert.True(SaveDataMgr.LoadApplicationData("OptionLanguage", out int language));

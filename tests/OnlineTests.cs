@@ -67,7 +67,7 @@ namespace SA2.Tests
             UnityHost.RunFrames(3);
             InAppPurchaseMgr.Restore();
 
-            Assert.Equal(new[] { (0, 125001) }, results);
+            Assert.Equal(new[] { (0, 125001), (56, -1) }, results);
             Assert.Empty(AndroidInAppPurchaseManager.Client.Inventory.Purchases);
         }
 
@@ -309,6 +309,7 @@ namespace SA2.Tests
             MenuScene.Click(mng.State<HUDState_PopupContinueDlcSale>().m_btCancel);
             mng.NextState("MenuSetting");
             var setting = mng.State<HUDState_MenuSetting>();
+            MenuScene.Click(setting.m_listTabs[(int)HUDState_MenuSetting.SettingTab.Cloud]);
             var confirm = mng.State<HUDState_PopupContinue>().m_btConfirm;
             Player.Instance.Level = 7;
             Player.Instance.WritePlayerData();

@@ -15,9 +15,10 @@ namespace SA2.Tests
         static readonly Assembly Game = typeof(GameMgr).Assembly;
 
         /// <summary>The player after Title: a fresh save, the tables read from the shipped bundles, GameCore up.</summary>
-        static void Boot()
+        static void Boot(Action saved = null)
         {
             Host.Fresh();
+            saved?.Invoke();
             Host.LoadData();
             Run(ResourcesMgr.LoadAssetBundle("localize.en", 0));
             var local = (SystemData_Localize)ResourcesMgr.GetAssetBundle("localize.en", "SystemData_Localize_EN");
@@ -382,7 +383,16 @@ namespace SA2.Tests
         [Fact]
         public void Camp_dresses_the_character_in_the_equipped_items_plays_its_music_and_adds_the_main_menu()
         {
-            Boot();
+            // Low graphics, the lowest resolution, half textures and 60 fps, saved at an earlier start.
+            Boot(() =>
+            {
+                SaveDataMgr.WriteApplicationData("GraphicsLevel", (int)GraphicsLevel.Low);
+                SaveDataMgr.WriteApplicationData("ResolutionLevel", 0);
+                SaveDataMgr.WriteApplicationData("TextureLevel", true);
+                SaveDataMgr.WriteApplicationData("FrameRate", 60);
+                SaveDataMgr.SaveApplicationData();
+                Host.Restart();
+            });
             var loaded = new List<string>();
             UnityHost.SceneLoaded += loaded.Add;
             UnityHost.SceneBuilders["cleanup"] = () => new GameObject("Loading").AddComponent<HudLoadingMng>();
@@ -391,6 +401,8 @@ namespace SA2.Tests
                 CombatScene.PlayerPrefab("Blade", typeof(BladePlayerAnimation));
                 Wardrobe();
                 Camera cam = CombatScene.Level().GetComponent<Camera>();
+                cam.gameObject.AddComponent<RFX1_DistortionAndBloom>();
+                new GameObject("Shadow").AddComponent<taecg.tools.mobileFastShadow.MobileFastShadow>();
                 var spawner = new GameObject("PlayerSpawner").AddComponent<DummyPlayerSpawner>();
                 Host.Place<CampMgr>("CampMgr", c =>
                 {
@@ -409,6 +421,12 @@ namespace SA2.Tests
             Assert.NotNull(Util.FindRecursively(body.transform, "Novice_Upper"));
             Assert.NotNull(Util.FindRecursively(body.transform, "Blade_01(Clone)"));
             Assert.Equal("BGM_Camp_01", AudioController.GetCurrentMusic().audioID);
+            // Built at the saved level: no shadow, no distortion; the engine renders as saved.
+            Assert.Null(Find<taecg.tools.mobileFastShadow.MobileFastShadow>());
+            Assert.Null(Find<RFX1_DistortionAndBloom>());
+            Assert.Equal((640, 360), (Screen.width, Screen.height));
+            Assert.Equal(1, QualitySettings.masterTextureLimit);
+            Assert.Equal(60, Application.targetFrameRate);
             NoFaults();
         }
 

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace SA2
 {
     /// <summary>
@@ -18,20 +20,44 @@ namespace SA2
         public bool useMotionBlur;
         public bool useDistortion;
 
-        // Resolution levels 0, 1 and 2 and frame rates 30, 45 and 60 match the setting buttons.
-        public int screenResolution;
-        public bool halfTexture;
-        public int frameRate;
+        int resolution;
+
+        // Resolution levels 0, 1 and 2 and frame rates 30, 45 and 60 match the setting buttons. The
+        // engine takes each choice as it is set: a resolution level renders at a half, three
+        // quarters or all of the display's own size, and half textures skip their largest mip.
+        public int screenResolution
+        {
+            get { return resolution; }
+            set
+            {
+                resolution = value;
+                Screen.SetResolution(Display.main.systemWidth * (value + 2) / 4, Display.main.systemHeight * (value + 2) / 4, true);
+            }
+        }
+
+        public bool halfTexture
+        {
+            get { return QualitySettings.masterTextureLimit == 1; }
+            set { QualitySettings.masterTextureLimit = value ? 1 : 0; }
+        }
+
+        public int frameRate
+        {
+            get { return Application.targetFrameRate; }
+            set { Application.targetFrameRate = value; }
+        }
 
         /// <summary>
-        /// Defaults until the saved options are loaded over them.
+        /// The saved options, and the defaults where the save holds none.
         /// </summary>
         public void Init()
         {
-            SetGraphicsLevel(GraphicsLevel.Mid);
-            screenResolution = 1;
-            halfTexture = false;
-            frameRate = 30;
+            int value;
+            bool half;
+            SetGraphicsLevel(SaveDataMgr.LoadApplicationData(GameCore.keyGraphicsLevel, out value) ? (GraphicsLevel)value : GraphicsLevel.Mid);
+            screenResolution = SaveDataMgr.LoadApplicationData(GameCore.keyResolutionLevel, out value) ? value : 1;
+            halfTexture = SaveDataMgr.LoadApplicationData(GameCore.keyTextureLevel, out half) && half;
+            frameRate = SaveDataMgr.LoadApplicationData(GameCore.keyFrameRate, out value) ? value : 30;
         }
 
         public void SetGraphicsLevel(GraphicsLevel level)

@@ -1635,11 +1635,12 @@ namespace SA2
             Dictionary<object, Player.ContentsMng.ContentInfo> contents = Player.Instance.ManagerContents.GetContentsDictionary(ContentType.Menu);
             if (contents != null)
             {
-                // The cloud tab is opened only when all three menu entries exist and are unlocked.
+                // The cloud tab is opened only when the menu entry of the record, control and extras
+                // screens exists and is unlocked: here they are the settings screen's own tabs.
                 // A missing dictionary or a missing key keeps it locked.
-                if (contents.ContainsKey((int)MenuType.MemoryRecord) && contents.ContainsKey((int)MenuType.ControlSetting) && contents.ContainsKey((int)MenuType.Extras))
+                if (contents.ContainsKey((int)MenuType.Setting))
                 {
-                    if (!contents[(int)MenuType.MemoryRecord].locked && !contents[(int)MenuType.ControlSetting].locked && !contents[(int)MenuType.Extras].locked)
+                    if (!contents[(int)MenuType.Setting].locked)
                     {
                         UnlockCloud();
                     }

@@ -186,6 +186,10 @@ namespace SA2
                     {
                         Purchased(0, item.SKU);
                     }
+                    if (AndroidInAppPurchaseManager.Client.Inventory.Purchases.Count == 0)
+                    {
+                        Purchased(56, string.Empty);
+                    }
                     Ready();
                     break;
                 case RuntimePlatform.IPhonePlayer:

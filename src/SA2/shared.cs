@@ -28,14 +28,7 @@ namespace SA2
         /// <summary>
         /// MAX equals the count of real entries, 14 here, because None sits outside at -1.
         /// </summary>
-        MAX,
-        /// <summary>
-        /// Named by the settings screen's cloud check only. No menu entry is made for them, so
-        /// that check keeps the cloud tab locked.
-        /// </summary>
-        MemoryRecord,
-        ControlSetting,
-        Extras
+        MAX
     }
 
     [Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application, Screen and SystemInfo: the phone the game runs on (always Android, the store build).
+// Stand-in for Unity's Application, Screen, Display, QualitySettings and SystemInfo: the phone the game runs on (always Android, the store build).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +31,9 @@ namespace UnityEngine
         }
 
         public static bool runInBackground { get; set; }
+
+        /// <summary>-1 until the game sets it: the platform's own rate.</summary>
+        public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>Set by the host: the phone's language.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -66,14 +69,37 @@ namespace UnityEngine
             OpenedUrls.Clear();
             HasQuit = false;
             systemLanguage = SystemLanguage.English;
+            targetFrameRate = -1;
+            Screen.SetResolution(Display.main.systemWidth, Display.main.systemHeight, true);
+            QualitySettings.masterTextureLimit = 0;
         }
     }
 
+    /// <summary>The size the game renders at, the display's own until the game sets another.</summary>
     public static class Screen
     {
-        public static int width { get; } = 1280;
-        public static int height { get; } = 720;
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
         public static int sleepTimeout { get; set; }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+
+    public class Display
+    {
+        public static Display main = new Display();
+        public int systemWidth { get { return 1280; } }
+        public int systemHeight { get { return 720; } }
+    }
+
+    public static class QualitySettings
+    {
+        /// <summary>How many of the largest mip levels textures skip: 0 full size, 1 half.</summary>
+        public static int masterTextureLimit { get; set; }
     }
 
     public static class SystemInfo
