@@ -216,23 +216,30 @@ namespace SA2.Tests
             Assert.Empty(UnityHost.Exceptions);
         }
 
-        [Fact]
-        public void Dlc_unlocked_in_a_save_is_locked_again_when_the_server_refuses_its_check()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Dlc_unlocked_in_a_save_is_locked_again_when_the_server_refuses_its_check(bool accepted)
         {
             Boot();
             Player p = NewPlayer();
-            Grant(SystemDataMgr.Instance.MarketMgr.Find(125301).RewardItems);
+            // New Game+ opens all that the DLC's market row unlocks: its menu and its quest.
+            p.ClearNewGameContents();
             Assert.False(p.ManagerContents.IsLockedMenu(MenuType.DLC1));
-            p.WriteContents();
+            Assert.False(p.ManagerContents.IsLockedQuest(3001));
             p.SaveData();
 
             Restart();
-            p = NewPlayer();
-            Assert.True(p.ManagerContents.IsLockedMenu(MenuType.DLC1));
+            PacketController.Instance.SetServer("http://127.0.0.1/");
+            PacketController.AcceptInAppBuy = accepted;
+            NewPlayer();
             Restart();
             SaveDataMgr.LoadUserArrayData("PlayContents", out byte[] saved);
-            Assert.True(((Player.ContentsMng)Util.ByteArrayToObject(saved)).IsLockedMenu(MenuType.DLC1));
+            var contents = (Player.ContentsMng)Util.ByteArrayToObject(saved);
+            Assert.Equal(!accepted, contents.IsLockedMenu(MenuType.DLC1));
+            Assert.Equal(!accepted, contents.IsLockedQuest(3001));
         }
+
         [Fact]
         public void Save_slot_answers_false_for_missing_keys_and_gives_back_what_was_saved()
         {

@@ -32,7 +32,7 @@ namespace SA2
 
     /// <summary>
     /// Client of the game's server. The server is not part of this build: every check it would
-    /// make is refused. Only a test may set AcceptInAppBuy to have purchase checks accepted.
+    /// make is refused. Only a test may set AcceptInAppBuy to have purchase and DLC checks accepted.
     /// </summary>
     public class PacketController
     {
@@ -86,12 +86,12 @@ namespace SA2
         }
 
         /// <summary>
-        /// The DLC check is refused with or without a server: no answer must not leave the DLC open.
+        /// The DLC check is refused without a server: no answer must not leave the DLC open.
         /// </summary>
         public void ItemConfirm(string token, int itemIndex, Action<JsonResult_ItemConfirm> callback)
         {
             JsonResult_ItemConfirm result = new JsonResult_ItemConfirm();
-            result.error_code = CanSend() ? ErrorRefused : ErrorNoServer;
+            result.error_code = CanSend() ? (AcceptInAppBuy ? 0 : ErrorRefused) : ErrorNoServer;
             callback(result);
         }
 
