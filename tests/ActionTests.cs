@@ -46,9 +46,15 @@ namespace SA2.Tests
             PlayerController p = Fresh();
             Monster(10004, new Vector3(x, 0f, z), -Vector3.forward, action, Find(), new Attack { stateName = "Attack1" });
             var damage = new List<float>();
-            p.OnEventDamage += (affect, ability) => damage.Add(affect.GetPhysicalDamage());
+            int struck = 0;
+            // The Sprite's blows also poison the player: its ticks hurt too but are not the action's hits.
+            p.OnEventDamage += (affect, ability) =>
+            {
+                damage.Add(affect.GetPhysicalDamage());
+                struck += affect.GetAffectType() == AffectType.Damage ? 1 : 0;
+            };
             Run(p, frames);
-            Assert.Equal(hits, damage.Count);
+            Assert.Equal(hits, struck);
             Assert.True(damage.All(d => d > 0f));
             Assert.Equal(p.HP.maxHealth - damage.Sum(), p.HP.health, 3);
             Assert.Empty(UnityHost.Exceptions);

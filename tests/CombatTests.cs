@@ -131,6 +131,8 @@ namespace SA2.Tests
             Monster(10104, new Vector3(0f, 0f, 1.6f), -Vector3.forward, Find(), new Attack { stateName = "Attack1" });
             var seen = new System.Collections.Generic.List<float>();
             p.OnEventDamage += (affect, ability) => seen.Add(affect.GetPhysicalDamage());
+            var abnormal = new System.Collections.Generic.List<AbnormalType>();
+            p.OnEventSetAbnormalHPGauge = t => abnormal.Add(t);
             for (int i = 0; i < 1800 && p.IsAlive; i++)
             {
                 Hold(p, Vector2.zero, Command.None, 1);
@@ -138,6 +140,10 @@ namespace SA2.Tests
             Assert.False(p.IsAlive);
             Assert.Equal(0f, p.HP.NormalizedHP);
             Assert.True(seen.Count > 1 && seen.All(d => d > 0f));
+            // Duskwing's blows carry its fire (174 less half for 5000 defence, and 87 fire less a tenth: 165; a critical
+            // blow without fire is 113) and its explosion.
+            Assert.Contains(seen, d => d >= 165f);
+            Assert.Contains(AbnormalType.Explosion, abnormal);
             Assert.True(p.CharacterAnimation.animator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Die"));
             Assert.True(GameMgr.Instance.IsSuspend());
 
@@ -241,15 +247,24 @@ namespace SA2.Tests
             return seen;
         }
 
-        [Fact]
-        public void Guard_parries_the_first_blow_and_blocks_the_next_while_an_open_player_is_hurt()
+        [Theory]
+        [InlineData(false, "Parry_Attack")]
+        [InlineData(true, "Defense.Defense0")]
+        public void Guard_parries_a_blow_as_it_starts_knocking_the_attacker_back_and_blocks_it_once_held_while_an_open_player_is_hurt(bool held, string state)
         {
             PlayerController p = Fresh("Blade", 30000, typeof(BladePlayerAnimation));
+            if (held)
+            {
+                Watch(p, Command.Guard, 20);
+            }
             MonsterController m = Monster(10003, new Vector3(0f, 0f, 1.6f), -Vector3.forward, Find(), new Attack { stateName = "Attack1" });
+            bool pushed = false;
+            m.OnEventDamageGauge = (affect, ability, monster) => pushed |= m.CharacterAnimation.animator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Hit.Hit2");
 
-            var seen = Watch(p, Command.Guard, 90, "Parry_Attack", "Defense.Defense0");
-            Assert.Equal(new[] { "Parry_Attack", "Defense.Defense0" }, seen);
+            var seen = Watch(p, Command.Guard, 30, "Parry_Attack", "Defense.Defense0");
+            Assert.Equal(new[] { state }, seen);
             Assert.Equal(p.HP.maxHealth, p.HP.health);
+            Assert.Equal(!held, pushed);
 
             Watch(p, Command.None, 60);
             Assert.True(p.HP.health < p.HP.maxHealth);
@@ -283,20 +298,24 @@ namespace SA2.Tests
         }
 
         [Theory]
-        [InlineData("Attack1", false, 36f, 5f)]
-        [InlineData("Attack3", false, 54f, 5f)]
-        [InlineData("Attack1", true, 54f, 10f)]
-        public void A_blow_deals_attack_times_rate_less_at_least_a_tenth_for_defense_and_half_again_in_a_super_combo(string action, bool super, float damage, float rage)
+        [InlineData("Attack1", false, 10003, 34f, 45f, 5f)]
+        [InlineData("Attack3", false, 10003, 52f, 67f, 5f)]
+        [InlineData("Attack1", true, 10003, 52f, 67f, 10f)]
+        [InlineData("Attack1", false, 10103, 26f, 34f, 5f)]
+        public void A_blow_deals_attack_times_rate_less_the_defense_and_30_percent_more_if_critical_and_half_again_in_a_super_combo(string action, bool super, int monster, float damage, float critical, float rage)
         {
             PlayerController p = Fresh("Blade", 30000, typeof(BladePlayerAnimation), action);
-            MonsterController m = Monster(10003, new Vector3(0f, 0f, 1.6f), -Vector3.forward);
+            // Brute's defence 1300 takes 13% off, Ironhide's 3300 a third; the blade's 500 is a 5% critical chance.
+            MonsterController m = Monster(monster, new Vector3(0f, 0f, 1.6f), -Vector3.forward);
+            bool crit = false;
+            m.OnEventDamageGauge = (affect, ability, mc) => crit = ((Affect_Damage)affect).IsCritical();
             p.OnEventSetCombo += (type, cmd) => super;
             Hold(p, Vector2.zero, Command.None, 90);
             float gauge = p.Status.NormalizeSuperCombo;
             Hold(p, Vector2.zero, Command.Attack1, 3);
             Hold(p, Vector2.zero, Command.None, 12);
             Assert.True(super ? p.Status.NormalizeSuperCombo == 0f : p.Status.NormalizeSuperCombo > gauge);
-            Assert.Equal(m.HP.maxHealth - damage, m.HP.health);
+            Assert.Equal(m.HP.maxHealth - (crit ? critical : damage), m.HP.health);
             Assert.Equal(rage, p.Rage.rage);
         }
 
@@ -306,7 +325,7 @@ namespace SA2.Tests
             PlayerController p = Fresh("Blade", 30000, typeof(BladePlayerAnimation));
             SDataPlayer row = SystemDataMgr.Instance.PlayerMgr.Find(1);
             Assert.Equal(40f, p.Ability.AttackPower);
-            Assert.Equal(18f + 19f + 20f + 21f + 22f, p.Ability.DefensePower);
+            Assert.Equal((18f + 19f + 20f + 21f + 22f) * 50f, p.Ability.DefensePower);
             Assert.Equal(row.Max_HP * (1f + 5 * 10 * 0.0001f), p.HP.maxHealth, 3);
             Assert.Equal(p.HP.maxHealth, p.HP.health);
             Assert.Equal(10f + row.Stability, p.Status.MaxStability);
@@ -314,9 +333,9 @@ namespace SA2.Tests
         }
 
         [Theory]
-        [InlineData(0, 0, 40f, 5f, 40f)]
-        [InlineData(5, 1, 44f, 6f, 44.0088f)]
-        [InlineData(10, 20, 48f, 6f, 48.192f)]
+        [InlineData(0, 0, 40f, 500f, 40f)]
+        [InlineData(5, 1, 44f, 550f, 44.0088f)]
+        [InlineData(10, 20, 48f, 600f, 48.192f)]
         public void An_items_grade_adds_two_percent_a_grade_rounded_up_and_a_passive_skill_its_level_value(int grade, int passive, float attack, float critical, float power)
         {
             Host.Fresh();
@@ -380,7 +399,7 @@ namespace SA2.Tests
         [Fact]
         public void A_groggy_boss_shows_its_weak_point_and_the_picked_part_attack_holds_hits_and_breaks_it()
         {
-            PlayerController p = Fresh("Blade", 30002, typeof(BladePlayerAnimation));
+            PlayerController p = Fresh("Tachi", 30502, typeof(TachiPlayerAnimation));
             var boss = (BossController)Monster(10101, new Vector3(0f, 0f, 1.6f), -Vector3.forward, BossPrefab("Gravemaw"));
             Picker picked = null;
             GameMgr.Instance.OnEventEnterPicker = picker => picked = picker;
@@ -412,7 +431,7 @@ namespace SA2.Tests
 
         [Theory]
         [InlineData("PowerUp", 48f, 40f, 16f)]
-        [InlineData("DefenseUp", 120f, 100f, 16f)]
+        [InlineData("DefenseUp", 6000f, 5000f, 16f)]
         [InlineData("Invincible", 1f, 0f, 1.5f)]
         public void A_buff_the_player_casts_on_itself_raises_its_stat_for_the_hold_time(string action, float during, float after, float hold)
         {

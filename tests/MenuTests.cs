@@ -207,8 +207,9 @@ namespace SA2.Tests
             UICom_ItemBox box = inven.m_gridInven.GetComponentsInChildren<UICom_ItemBox>().Single(b => !b.m_spriteEquipped.gameObject.activeSelf);
             MenuScene.Click(box);
             Assert.Equal(Util.LocalizedNameString("ITEM_30001"), inven.m_labelName.text);
-            // Against the equipped iron blade (40), the steel one at grade 2 (65 and 4%) is better.
+            // Against the equipped iron blade (40, 5% critical), the steel one (65, 6%) at grade 2 (4% more) is better.
             Assert.Equal(Util.ColorMarkup(Util.yellowColor, "68"), inven.m_infoAttk.m_labelValue.text);
+            Assert.Equal(Util.ColorMarkup(Util.yellowColor, "6.24%"), inven.m_infoCritical.m_labelValue.text);
             MenuScene.Click(inven.m_btEquip);
             Assert.True(box.m_spriteEquipped.gameObject.activeSelf);
             // The camp character is dressed again, the steel blade in hand.

@@ -131,20 +131,28 @@ namespace SA2.Tests
         }
 
         [Fact]
-        public void Achievements_set_up_at_sign_in_unlock_on_a_skill_level_up_and_Settings_shows_them()
+        public void Achievements_set_up_at_sign_in_unlock_on_a_skill_level_up_to_the_top_level_and_Settings_shows_them()
         {
             HudMainMenuMng mng = MenuScene.Arrive(Menu.Append(typeof(HUDState_MenuSkill)).Append(typeof(HUDState_MenuSetting)).ToArray());
             UnityHost.RunSeconds(1.2f);
             MenuScene.Click(mng.State<HUDState_PopupContinueDlcSale>().m_btCancel);
-            Player.Instance.Level = 9;
+            // One step short of the top: each of the seven boxes at the skill table's last level 50 makes level 351.
+            Player.Instance.Level = 350;
             Player.Instance.Memoryshard = 100000;
+            foreach (SkillType type in Player.Instance.DicPassive.Keys.ToList())
+            {
+                Player.Instance.DicPassive[type] = type == SkillType.AddMaxHP ? 49 : 50;
+            }
 
             mng.NextState("MenuSkill");
             var skill = mng.State<HUDState_MenuSkill>();
-            MenuScene.Click(skill.m_gridStat.transform.GetChild(0).GetComponent<UICom_StatBox>().m_btUp);
+            UICom_StatBox hp = skill.m_gridStat.transform.GetChild(0).GetComponent<UICom_StatBox>();
+            MenuScene.Click(hp.m_btUp);
+            MenuScene.Click(hp.m_btUp);
+            Assert.Equal("351", skill.m_labelNextLev.text);
             MenuScene.Click(skill.m_btConfirm);
-            Assert.Equal("10", skill.m_labelCurrLev.text);
-            Assert.Equal(new[] { "CgkIu_zijtUdEAIQAg" }, GooglePlayManager.Instance.Achievements.ConvertAll(a => a.Id));
+            Assert.Equal("351", skill.m_labelCurrLev.text);
+            Assert.Contains("CgkIu_zijtUdEAIQBg", GooglePlayManager.Instance.Achievements.ConvertAll(a => a.Id));
 
             mng.NextState("MenuSetting");
             MenuScene.Click(mng.State<HUDState_MenuSetting>().m_btService);
