@@ -202,6 +202,11 @@ namespace SA2.Tests
             UISprite barBack = W<UISprite>("BarBack");
             barBack.width = 200;
             UISprite bar = W<UISprite>("Bar");
+            UISprite vbar = W<UISprite>("VBar");
+            Player.Instance.Coin = 4321;
+            Player.Instance.Level = 7;
+            Player.Instance.Memoryshard = 88;
+            FsmInt[] owned = { new FsmInt { Value = -1 }, new FsmInt { Value = -1 }, new FsmInt { Value = -1 } };
 
             var counter = new FsmInt();
             var floatVar = new FsmFloat();
@@ -219,7 +224,9 @@ namespace SA2.Tests
                 Act<NguiSliderSetFillAmount>(a => { a.gameObject = Own(slider.gameObject); a.value = 0.4f; }),
                 Act<EnableButton>(a => { a.gameObject = Own(button.gameObject); a.enable = false; }),
                 Act<EnableCollider>(a => { a.gameObject = Own(collider.gameObject); a.enable = false; }),
-                Act<DefineSetPlayer>(a => a.value = new FsmInt()),
+                Act<DefineSetPlayer>(a => a.value = owned[0]),
+                Act<DefineSetPlayer>(a => { a.value = owned[1]; a.types = AnimusPlayerType.Level; }),
+                Act<DefineSetPlayer>(a => { a.value = owned[2]; a.types = AnimusPlayerType.MemoryShard; }),
                 Act<AnimateFloatLimit>(a =>
                 {
                     a.animCurve = new FsmAnimationCurve { curve = AnimationCurve.Linear(0f, 0f, 1f, 10f) };
@@ -232,10 +239,11 @@ namespace SA2.Tests
                     a.gameObject = Own(panel.gameObject);
                     a.fromPos = new FsmVector3();
                     a.toPos = new FsmVector3 { Value = new Vector3(-100f, 0f, 0f) };
-                    a.time = 1f;
+                    a.time = 0.5f;
                     a.everyFrame = true;
                 }),
                 Act<SM_NguiScrollBar>(a => { a.background = barBack; a.bar = bar; a.scrollView = panel; a.length = 400f; a.everyFrame = true; }),
+                Act<SM_NguiScrollBar>(a => { a.background = barBack; a.bar = vbar; a.scrollView = panel; a.length = 400f; a.types = ScrollBarTypes.Height; a.everyFrame = true; }),
                 Act<IntegerTo>(a =>
                 {
                     a.intVariable = counter;
@@ -257,8 +265,11 @@ namespace SA2.Tests
             Assert.False(btCollider.enabled);
             Assert.False(collider.enabled);
             Assert.Equal(1f, floatVar.Value);
+            Assert.Equal(new[] { 4321, 7, 88 }, System.Array.ConvertAll(owned, v => v.Value));
 
-            UnityHost.RunSeconds(0.5f);
+            UnityHost.RunFrames(6);
+            Assert.Equal(-40f, panel.transform.localPosition.x, 3);
+            UnityHost.RunFrames(9);
             Assert.InRange(counter.Value, 40, 50);
             Assert.Equal(5f, floatVar.Value);
             UnityHost.RunSeconds(0.6f);
@@ -271,6 +282,7 @@ namespace SA2.Tests
             Assert.Equal(0.5f, scroll.horizontalScrollBar.value, 3);
             Assert.Equal(100, bar.width);
             Assert.Equal(50f, bar.transform.localPosition.x, 3);
+            Assert.Equal(new[] { 100, 25 }, new[] { vbar.width, vbar.height });
             Assert.Empty(UnityHost.Exceptions);
         }
 

@@ -60,12 +60,15 @@ namespace HutongGames.PlayMaker.Actions
             switch (types)
             {
                 case AnimusPlayerType.Coin:
+                    value.Value = SA2.Player.Instance.Coin;
                     break;
                 case AnimusPlayerType.Gem:
                     break;
                 case AnimusPlayerType.Level:
+                    value.Value = SA2.Player.Instance.Level;
                     break;
                 case AnimusPlayerType.MemoryShard:
+                    value.Value = SA2.Player.Instance.Memoryshard;
                     break;
             }
         }

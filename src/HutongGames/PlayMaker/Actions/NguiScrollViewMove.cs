@@ -73,7 +73,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private void Move()
 		{
-			delta += Time.deltaTime/time.Value;
+			delta += Time.deltaTime;
 			bool ecm = false;
 			if( delta >= time.Value) {
 				delta = time.Value;

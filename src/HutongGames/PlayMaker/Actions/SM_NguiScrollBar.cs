@@ -123,17 +123,17 @@ namespace HutongGames.PlayMaker.Actions
 				dRange = scrollView.GetViewSize().y;
 				if (length.Value <= dRange)
 				{
-					bar.width = background.width;
+					bar.height = background.height;
 					newPos.Set(trsBackground.localPosition.x,trsBackground.localPosition.y,trsBackground.localPosition.z);
 					trsBar.localPosition = newPos;
 				}
 				else
 				{
-					float bw = (background.width * (float)dRange) / length.Value;
-					bar.width = (int)bw;
-					if (bar.width < 1)
-						bar.width = 1;
-					newPos.Set(0, -trsScrollView.localPosition.y * (background.width / length.Value), 0);
+					float bh = (background.height * (float)dRange) / length.Value;
+					bar.height = (int)bh;
+					if (bar.height < 1)
+						bar.height = 1;
+					newPos.Set(0, -trsScrollView.localPosition.y * (background.height / length.Value), 0);
 					trsBar.localPosition = vStartPos + newPos; 
 				}
 			}
