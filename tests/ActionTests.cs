@@ -38,7 +38,7 @@ namespace SA2.Tests
         // the clip holds it and a direct action lands on its target at any range.
         [Theory]
         [InlineData(">Toss", 2f, 6f, 30, 1)]
-        [InlineData(">Wisp", 0.8f, 2f, 30, 1)]
+        [InlineData(">Wisp", 0.8f, 4.2f, 30, 1)]
         [InlineData("Breath", 0f, 1.6f, 30, 2)]
         [InlineData(">Curse", 3f, 12f, 30, 1)]
         public void A_monsters_action_reaches_the_player_and_applies_its_affect_as_often_as_its_data_says(string action, float x, float z, int frames, int hits)

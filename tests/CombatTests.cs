@@ -221,6 +221,7 @@ namespace SA2.Tests
                 Assert.Equal(p.HP.maxHealth - damage.Sum(), p.HP.health);
                 return;
             }
+            p.OnTargeting(true);
             Hold(p, Vector2.zero, Command.None, 2);
             Hold(p, Vector2.zero, Command.Attack1, 3);
             Hold(p, Vector2.zero, Command.None, 90);

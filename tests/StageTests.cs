@@ -500,6 +500,11 @@ namespace SA2.Tests
             Assert.Equal(1f, player.HP.NormalizedHP);
             Assert.Null(Find<Orb>());
             Assert.Equal(50, Player.Instance.InvenMgr.GetPotionCount());
+
+            // R1 on full rage swaps the ready particle (shown since the rage filled) for the using one.
+            Press(KeyCode.Keypad5);
+            Assert.False(hud.m_particleSkillReady.gameObject.activeSelf);
+            Assert.True(hud.m_particleSkillUsing.gameObject.activeSelf);
             NoFaults();
         }
 
@@ -659,6 +664,13 @@ namespace SA2.Tests
             Assert.Same(hit, Pools.Acquire(prefab, Vector3.zero, Quaternion.identity));
             Assert.True(hit.activeSelf);
             Assert.Equal("Hit_01", hit.GetComponent<PlayAudio>().audioName);
+
+            // The next level played makes its own pools: its effects come out whole.
+            SceneMgr.LoadAsyncAddScene("StageLoading", SceneMgr.CurrentScene);
+            UnityHost.RunSeconds(3f);
+            Pools.AddToPool(prefab);
+            GameObject next = Pools.Acquire(prefab, Vector3.zero, Quaternion.identity);
+            Assert.True(next && next.activeInHierarchy);
             NoFaults();
         }
 

@@ -11,16 +11,11 @@ namespace PathologicalGames
 
     public class SpawnPoolsDict : Dictionary<string, SpawnPool>
     {
-        // Makes a pool on a new game object; a name already in use gives back the pool that has
-        // it, since the game creates its pools again in each scene.
+        // Makes a new pool on a new game object, also when the name is in use: the game creates its
+        // pools again in each scene, and each scene gets pools of its own.
         public SpawnPool Create(string poolName)
         {
-            SpawnPool pool;
-            if (TryGetValue(poolName, out pool) && pool != null)
-            {
-                return pool;
-            }
-            pool = new GameObject(poolName + "Pool").AddComponent<SpawnPool>();
+            SpawnPool pool = new GameObject(poolName + "Pool").AddComponent<SpawnPool>();
             this[poolName] = pool;
             return pool;
         }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop: the host (example/ or a test) calls Frame to run one frame of
-// Awake/OnEnable/Start/Update/LateUpdate, coroutines, Invoke, scene loads and end-of-frame destruction.
+// Awake/OnEnable/Start, FixedUpdate and physics per fixed step, Update/LateUpdate, coroutines, Invoke,
+// scene loads and end-of-frame destruction.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool buildingAsset;
+        static float fixedTime;
 
         internal class PendingInvoke
         {
@@ -80,6 +82,7 @@ namespace UnityEngine
             ActiveSceneName = "Boot";
             SceneManagement.SceneManager.pending.Clear();
             Time.Reset();
+            fixedTime = 0f;
             Input.Reset();
             InControl.InputManager.Reset();
             Debug.unityLogger.logEnabled = true;
@@ -114,14 +117,18 @@ namespace UnityEngine
                     Call(b, "Start", null);
                 }
             }
-            foreach (Behaviour b in Live())
+            // As Unity does, one FixedUpdate and physics step for each fixed time step the clock has passed.
+            for (; fixedTime + Time.fixedDeltaTime <= Time.time; fixedTime += Time.fixedDeltaTime)
             {
-                if (b.isActiveAndEnabled)
+                foreach (Behaviour b in Live())
                 {
-                    Call(b, "FixedUpdate", null);
+                    if (b.isActiveAndEnabled)
+                    {
+                        Call(b, "FixedUpdate", null);
+                    }
                 }
+                Physics.Step();
             }
-            Physics.Step();
             foreach (Behaviour b in Live())
             {
                 if (b.isActiveAndEnabled && b.started)

@@ -8,6 +8,9 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
+        // The capsule's middle in the object's space, as the prefab sets it (by default the pivot).
+        public Vector3 center { get; set; }
+
         public float height { get; } = 2f;
 
         public float radius { get; } = 0.5f;
@@ -23,7 +26,7 @@ namespace UnityEngine
                 Vector3 scale = transform.lossyScale;
                 float width = radius * 2f;
                 float tall = height > width ? height : width;
-                return new Bounds(transform.position, new Vector3(width * scale.x, tall * scale.y, width * scale.z));
+                return new Bounds(transform.TransformPoint(center), new Vector3(width * scale.x, tall * scale.y, width * scale.z));
             }
         }
 

@@ -6,9 +6,10 @@ namespace UnityEngine
         // Plays from the start, as a system set to play on awake.
         bool playing = true;
 
+        // As in Unity, a system on an object that is not active in the hierarchy is not playing.
         public bool isPlaying
         {
-            get { return playing; }
+            get { return playing && gameObject.activeInHierarchy; }
         }
 
         public bool isStopped

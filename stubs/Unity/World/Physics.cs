@@ -121,7 +121,7 @@ namespace UnityEngine
         // (then OnTriggerStay while they overlap, OnTriggerExit once apart) to the scripts of both objects.
         internal static void Step()
         {
-            Rigidbody.Step(Time.deltaTime);
+            Rigidbody.Step(Time.fixedDeltaTime);
             Collider[] all = Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled);
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider a in all)

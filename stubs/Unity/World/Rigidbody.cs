@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
 
-        // The physics step: each body that is not kinematic falls and moves for the frame's time.
+        // The physics step: each body that is not kinematic falls and moves for the fixed step's time.
         internal static void Step(float deltaTime)
         {
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
