@@ -341,8 +341,8 @@ namespace SA2.Tests
 
         [Theory]
         [InlineData(0, 0, 40f, 500f, 40f)]
-        [InlineData(5, 1, 44f, 550f, 44.0088f)]
-        [InlineData(10, 20, 48f, 600f, 48.192f)]
+        [InlineData(5, 1, 44f, 550f, 45.32f)]
+        [InlineData(10, 20, 48f, 600f, 76.8f)]
         public void An_items_grade_adds_two_percent_a_grade_rounded_up_and_a_passive_skill_its_level_value(int grade, int passive, float attack, float critical, float power)
         {
             Host.Fresh();

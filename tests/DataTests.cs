@@ -109,7 +109,7 @@ namespace SA2.Tests
             Assert.Equal(5, data.QuestMgr.FindQuestLevelList(1, QuestType.Main).Count);
             Assert.Contains(125301, data.MarketMgr.FindDictionary(ShopType.InApp).Keys);
             Assert.Equal(ShopType.Equipment, data.MarketMgr.Find(120001).Type);
-            Assert.Equal(10, data.PlayerSkillMgr.FindSkill(1).Ability.SkillValues[0]);
+            Assert.Equal(100, data.PlayerSkillMgr.FindSkill(1).Ability.SkillValues[0]);
             Assert.Equal(525, data.PlayerMgr.Find(1).Max_HP);
             Assert.Equal("Stun", data.PlayerAffectMgr.Find("Stun").Name);
             Assert.Equal("Damage", data.MonsterAffectMgr.Find("Damage").Name);

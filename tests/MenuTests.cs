@@ -309,14 +309,46 @@ namespace SA2.Tests
             Assert.Equal(3, saved.Level);
             Assert.Equal(2, saved.DicPassive[SkillType.AddMaxHP]);
 
-            // Reset at level 3: 300 gold back for the 60 shards spent.
+            // Reset at level 3 costs 300 gold: with 299 nothing changes.
+            Player.Instance.Coin = 299;
+            MenuScene.Click(skill.m_btReset);
+            MenuScene.Click(mng.State<HUDState_PopupContinue>().m_btConfirm);
+            Assert.Equal("3", skill.m_labelCurrLev.text);
+            Assert.Equal(3, MenuScene.Reload().Level);
+
+            // With 500: 200 gold left and the 60 shards spent back; the screen starts over from level 1.
+            Player.Instance.Coin = 500;
             MenuScene.Click(skill.m_btReset);
             MenuScene.Click(mng.State<HUDState_PopupContinue>().m_btConfirm);
             Assert.Equal("200", mng.m_labelGold.text);
             Assert.Equal("100", mng.m_labelMemory.text);
+            Assert.Equal("1", skill.m_labelCurrLev.text);
+            Assert.Equal("0", hp.m_labelCurrent.text);
+            MenuScene.Click(hp.m_btUp);
+            Assert.Equal("2", skill.m_labelNextLev.text);
+            Assert.Contains("20(100)", skill.m_labelPrice.text);
             saved = MenuScene.Reload();
             Assert.Equal(1, saved.Level);
             Assert.Equal(0, saved.DicPassive[SkillType.AddMaxHP]);
+            NoFaults();
+        }
+
+        [Fact]
+        public void One_level_of_each_skill_box_raises_its_stats_preview()
+        {
+            HudMainMenuMng mng = Menu();
+            // The wind blade with poison (element and abnormal power) and a helmet with resists.
+            Player.Instance.InvenMgr.Equip(Player.Instance.InvenMgr.Generate(30002, 1));
+            Player.Instance.InvenMgr.Equip(Player.Instance.InvenMgr.Generate(50100, 1));
+            var skill = (HUDState_MenuSkill)OpenFromList(mng, l => l.m_btSkillImbue);
+            foreach (UICom_StatBox box in skill.m_gridStat.GetComponentsInChildren<UICom_StatBox>())
+            {
+                MenuScene.Click(box.m_btUp);
+            }
+            var rows = new[] { skill.m_infoHp, skill.m_infoAttk, skill.m_infoDef, skill.m_infoEPWind, skill.m_infoAPPoison, skill.m_infoERFire, skill.m_infoAIStun };
+            // HP, attack, defence, wind power, poison power, fire resist and stun immunity each rise.
+            Assert.Equal(new[] { "525", "99", "3436", "44", "17", "208", "0" }, rows.Select(r => r.m_labelCurrent.text));
+            Assert.Equal(new[] { "530", "102", "3470", "45", "18", "210", "1" }.Select(v => Util.ColorMarkup(Util.yellowColor, v)), rows.Select(r => r.m_labelNext.text));
             NoFaults();
         }
     

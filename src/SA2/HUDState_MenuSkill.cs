@@ -543,6 +543,8 @@ namespace SA2
 				Player.Instance.WritePlayerData();
 				Player.Instance.WriteCurrency();
 				Player.Instance.SaveData();
+				// The popup has already brought this screen back, so the boxes are shown anew here.
+				ResetStatBox();
 				((HudMainMenuMng)m_hudMng).SetCurrency(Player.Instance.Coin, Player.Instance.Memoryshard);
 			}
 		}
