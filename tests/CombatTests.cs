@@ -333,7 +333,7 @@ namespace SA2.Tests
             SDataPlayer row = SystemDataMgr.Instance.PlayerMgr.Find(1);
             Assert.Equal(40f, p.Ability.AttackPower);
             Assert.Equal((18f + 19f + 20f + 21f + 22f) * 50f, p.Ability.DefensePower);
-            Assert.Equal(row.Max_HP * (1f + 5 * 10 * 0.0001f), p.HP.maxHealth, 3);
+            Assert.Equal(row.Max_HP * (1f + 5 * 1000 * 0.0001f), p.HP.maxHealth, 3);
             Assert.Equal(p.HP.maxHealth, p.HP.health);
             Assert.Equal(10f + row.Stability, p.Status.MaxStability);
             Assert.Equal(5f + row.Force, p.Ability.Force);

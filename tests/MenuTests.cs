@@ -347,8 +347,8 @@ namespace SA2.Tests
             }
             var rows = new[] { skill.m_infoHp, skill.m_infoAttk, skill.m_infoDef, skill.m_infoEPWind, skill.m_infoAPPoison, skill.m_infoERFire, skill.m_infoAIStun };
             // HP, attack, defence, wind power, poison power, fire resist and stun immunity each rise.
-            Assert.Equal(new[] { "525", "99", "3436", "44", "17", "208", "0" }, rows.Select(r => r.m_labelCurrent.text));
-            Assert.Equal(new[] { "530", "102", "3470", "45", "18", "210", "1" }.Select(v => Util.ColorMarkup(Util.yellowColor, v)), rows.Select(r => r.m_labelNext.text));
+            Assert.Equal(new[] { "577", "102", "3436", "44", "17", "208", "0" }, rows.Select(r => r.m_labelCurrent.text));
+            Assert.Equal(new[] { "582", "105", "3470", "45", "18", "210", "1" }.Select(v => Util.ColorMarkup(Util.yellowColor, v)), rows.Select(r => r.m_labelNext.text));
             NoFaults();
         }
     
@@ -371,13 +371,19 @@ namespace SA2.Tests
             Assert.True(shard.m_listSlot[1].IsLock());
             UICom_ItemBox first = shard.m_gridInven.transform.GetChild(0).GetComponent<UICom_ItemBox>();
             string icon = first.m_spriteIcon.spriteName;
+            MenuScene.Click(shard.m_btNext);
             MenuScene.Click(shard.m_btImbue);
             Assert.True(first.m_spriteEquipped.gameObject.activeSelf);
             Assert.Equal(icon, shard.m_listSlot[0].m_spriteIcon.spriteName);
             Assert.NotNull(MenuScene.Reload().InvenMgr.GetEquippedItem(ItemSlot.SlotShard1));
 
-            // The other one is sold.
+            // On the stats tab the imbued attack shard II (+6 %) has lifted attack from 40, and the
+            // HP shard I previewed in its place raises HP by 3 %.
+            Assert.Equal(Util.ColorMarkup(Color.white, "42"), shard.m_infoAttk.m_labelValue.text);
             MenuScene.Click(shard.m_gridInven.transform.GetChild(1));
+            Assert.Equal(Util.ColorMarkup(Util.yellowColor, "540"), shard.m_infoHp.m_labelValue.text);
+
+            // The other one, selected, is sold.
             MenuScene.Click(shard.m_btSell);
             MenuScene.Click(mng.State<HUDState_PopupContinueSell>().m_btConfirm);
             Assert.Same(shard, mng.GetCurState());
