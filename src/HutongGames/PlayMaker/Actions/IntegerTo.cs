@@ -93,6 +93,7 @@ namespace HutongGames.PlayMaker.Actions
                     // Timing restarts once the delay has passed, so the ticks count from the end
                     // of the delay.
                     this.timer = 0f;
+                    this.startTime = FsmTime.RealtimeSinceStartup;
                 }
             }
             else
