@@ -40,6 +40,7 @@ namespace InControl
 			{
 				if( touchIsInActiveArea || touchIsInRing )
 				{
+					RingPosition = beganPosition;
 					KnobPosition = beganPosition;
 					// From here beganPosition holds the ring centre, so movement is measured from
 					// the centre and not from where the finger landed.
