@@ -210,7 +210,8 @@ namespace SA2
 			// was hit last.
 			if( m_controller == null || controller != m_controller ) 
 			{
-				InitVisable( controller );
+				Init( controller );
+				Visable( controller );
 			}
 			else
 			{
