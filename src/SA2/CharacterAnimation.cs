@@ -385,9 +385,9 @@ namespace SA2
 			// rotation. Any other count is ignored silently.
 			if( split.Length == 3 ) {
 				Vector3 move_dir = Vector3.zero;
-				move_dir.x = System.Convert.ToSingle(split[0]);
-				move_dir.y = System.Convert.ToSingle(split[1]);
-				move_dir.z = System.Convert.ToSingle(split[2]);
+				move_dir.x = System.Convert.ToSingle(split[0], System.Globalization.CultureInfo.InvariantCulture);
+				move_dir.y = System.Convert.ToSingle(split[1], System.Globalization.CultureInfo.InvariantCulture);
+				move_dir.z = System.Convert.ToSingle(split[2], System.Globalization.CultureInfo.InvariantCulture);
 				
 				MoveTo(owner.CachedTransform.TransformDirection(move_dir));
 			}
@@ -1138,7 +1138,7 @@ namespace SA2
 			
 			string[] split = param.Split(',');
 			if( split.Length == 1 ) {
-				float amount = System.Convert.ToSingle(split[0]);
+				float amount = System.Convert.ToSingle(split[0], System.Globalization.CultureInfo.InvariantCulture);
 
 				if( owner != null ) {
 					owner.SetMotionBlur(amount);
@@ -1157,8 +1157,8 @@ namespace SA2
 			
 			string[] split = param.Split(',');
 			if( split.Length == 2 ) {
-				float normal = System.Convert.ToSingle(split[0]);
-				float blur = System.Convert.ToSingle(split[1]);
+				float normal = System.Convert.ToSingle(split[0], System.Globalization.CultureInfo.InvariantCulture);
+				float blur = System.Convert.ToSingle(split[1], System.Globalization.CultureInfo.InvariantCulture);
 
 				owner.ZoomInCamera(normal, blur);
 			}
@@ -1175,7 +1175,7 @@ namespace SA2
 			
 			string[] split = param.Split(',');
 			if( split.Length == 1 ) {
-				float normal = System.Convert.ToSingle(split[0]);
+				float normal = System.Convert.ToSingle(split[0], System.Globalization.CultureInfo.InvariantCulture);
 				
 				owner.ZoomOutCamera(normal);
 			}
