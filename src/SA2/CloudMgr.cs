@@ -75,11 +75,13 @@ public class CloudMgr
                 GP_SnapshotMeta meta = GooglePlaySavedGamesManager.Instance.AvailableGameSaves[0];
                 GooglePlaySavedGamesManager.Instance.LoadSpanshotByName(meta.Title);
             } else {
+                GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
                 onFetched(null);
                 onFetched = null;
             }
         } else {
             Debug.Log("Fail, Available Game Saves Load failed");
+            GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
             onFetched(null);
             onFetched = null;
         }
