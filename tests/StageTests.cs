@@ -576,7 +576,10 @@ namespace SA2.Tests
                 tip.fillRage = true;
                 Box<RespawnTrigger>("Respawn", 30f);
                 door = Box<Door>("Door", -10f);
-                door.keepers = g.keyMothers;
+                // A keeper switched off when the level starts is never handed the door.
+                GameObject idle = UnityEngine.Object.Instantiate(g.keyMothers[0].gameObject);
+                idle.SetActive(false);
+                door.keepers = new[] { g.keyMothers[0], idle.GetComponent<Mother>() };
             });
             HUDState_StagePlay hud = Find<HUDState_StagePlay>();
             PlayerController player = gm.LocalPlayer;

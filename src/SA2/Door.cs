@@ -24,6 +24,7 @@ namespace SA2
 
         public Mother[] keepers;
         List<Mother> curKeepers;
+        List<Mother> linkedKeepers = new List<Mother>();
 
         public ParticleSystem openParticle;
         public ParticleSystem closeParticle;
@@ -33,11 +34,13 @@ namespace SA2
             cachedCollider = GetComponent<Collider>();
 
             // Only keepers active at Init are handed this door to report back to.
+            linkedKeepers.Clear();
             foreach (Mother m in keepers)
             {
                 if (m.gameObject.GetActive())
                 {
                     m.SetDoor(this);
+                    linkedKeepers.Add(m);
                 }
             }
 
@@ -79,11 +82,11 @@ namespace SA2
         {
             cachedCollider.enabled = true;
 
-            // Without keepers, curKeepers stays null, so OnKeeperEnd is ignored and only a direct
+            // Without keepers handed this door, curKeepers stays null, so OnKeeperEnd is ignored and only a direct
             // OnOpen opens the door.
-            if (keepers.Length > 0)
+            if (linkedKeepers.Count > 0)
             {
-                curKeepers = new List<Mother>(keepers);
+                curKeepers = new List<Mother>(linkedKeepers);
             }
 
             curState = State.Close;
