@@ -56,7 +56,8 @@ namespace SA2 {
 			states["Base Layer.Attack.Attack_01_4"]
 				.Start(OnTransitionIn)
 				.After(0.74f, QuickEvade)
-				.After(0.74f, QuickGuard);
+				.After(0.74f, QuickGuard)
+				.TransitionOut(OnTransitionOut);
 
 			states["Base Layer.Attack.Attack_01_5"]
 				.Start(OnTransitionIn)
