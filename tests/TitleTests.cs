@@ -1,5 +1,9 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using InControl;
 using UnityEngine;
 using Xunit;
@@ -104,6 +108,53 @@ namespace SA2.Tests
             UnityHost.Frame();
             Input.SetKey(key, false);
             UnityHost.Frame();
+        }
+
+        /// <summary>Runs frames, the clock going on while the network answers, until done.</summary>
+        static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; !done(); ++i)
+            {
+                Assert.True(i < 500, "timed out");
+                UnityHost.Frame();
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void GameCore_asks_again_for_the_server_address_while_no_answer_comes()
+        {
+            Host.Fresh();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            string redirect = WWW.Redirect;
+            WWW.Redirect = address;
+            var server = new HttpListener();
+            try
+            {
+                // Nothing answers at first: the game asks again a second later and sends no one to the store.
+                Boot();
+                int frames = 0;
+                RunUntil(() => ++frames > 60);
+                Assert.Empty(Application.OpenedUrls);
+                server.Prefixes.Add(address);
+                server.Start();
+                server.BeginGetContext(r =>
+                {
+                    HttpListenerResponse answer = server.EndGetContext(r).Response;
+                    answer.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(address));
+                    answer.Close();
+                }, null);
+                FieldInfo kept = typeof(PacketController).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance);
+                RunUntil(() => address.Equals(kept.GetValue(PacketController.Instance)));
+            }
+            finally
+            {
+                server.Close();
+                WWW.Redirect = redirect;
+            }
         }
 
         [Theory]

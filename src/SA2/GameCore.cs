@@ -412,11 +412,18 @@ namespace SA2
                     Debug.Log("server url " + www.text);
                 }
             }
+            else if (www.responseHeaders == null || www.responseHeaders.Count == 0)
+            {
+                // No response was received, so the request is tried again.
+                Debug.LogError(www.error);
+                yield return new WaitForSeconds(1.0f);
+                StartCoroutine(GetServerURL());
+            }
             else
             {
                 Debug.LogError(www.error);                                
-                // On any download error, the player is sent to the store page, on the assumption
-                // that the build is out of date.
+                // On an error response from the server, the player is sent to the store page, on
+                // the assumption that the build is out of date.
                 Application.OpenURL("market://details?id=com.example.animus2");
             }
         }
