@@ -39,6 +39,7 @@ namespace SA2
         /// </summary>
         public override void StateEnable()
         {
+            m_widget.gameObject.SetActive(true);
             // Event 연결
             this.LinkEventControls();
             // Sets the confirm hint for the last used device, since no change event fires on
