@@ -486,7 +486,12 @@ namespace SA2
 		{
 			// Retried every frame because Initialize may run before the GameMgr exists. Each
 			// Process step below returns early while it is still missing.
-			FindGameManager();
+			if (null == m_gameMgr)
+			{
+				FindGameManager();
+				if (m_bInitialize && null != m_gameMgr)
+					HUD_Initialize();
+			}
 			ProcessCommand();
 			ProcessHealthProgressBar();
 			ProcessLookAim();
@@ -1554,8 +1559,8 @@ namespace SA2
 			else
 			{
 				// Odd length: the middle sprite sits at 0. With length 5 and width 120 the x
-				// values are -240, -120, 0, 120, 240. For length 1, center is 0, so the i % center
-				// branches are never reached.
+				// values are -240, -120, 0, 120, 240. For length 1, center is 0, so only the middle
+				// branch is reached.
 				for (int i = 0; i < length; i++)
 				{
 					Vector3 vec3 = listSprites[i].cachedTransform.localPosition;
@@ -1563,9 +1568,9 @@ namespace SA2
 					if (i == center)
 						x = 0f;
 					else if (i < center)
-						x = -(width + (width * (i % center)));
+						x = -(width * (center - i));
 					else
-						x = width + (width * (i % center));
+						x = width * (i - center);
 					vec3.Set(x, vec3.y, vec3.z);
 					listSprites[i].cachedTransform.localPosition = vec3;
 				}
@@ -1809,7 +1814,10 @@ namespace SA2
 		{
 			m_widgetSkip.gameObject.SetActive(false);
 			if (m_bCutScene)
+			{
 				m_hudMng.m_fsmFadeInOut.SendEvent("Event_In");
+				m_bCutScene = false;
+			}
 		}
 
 		private void OnPickUpItem(DropData[] drops)
