@@ -50,9 +50,8 @@ namespace SA2
 
             m_limitRevive = 1;
 
-            // The lookup must come before HUD_Initialize. If no GameMgr exists yet, the
-            // revive-complete subscription is skipped for good, because UpdateProcessing only
-            // repeats the lookup and not the subscription.
+            // The lookup must come before HUD_Initialize. If no GameMgr exists yet,
+            // UpdateProcessing repeats the lookup and the revive-complete subscription later.
             FindGameManager();
 
             HUD_Initialize();
@@ -122,7 +121,11 @@ namespace SA2
 
         public override void UpdateProcessing()
         {
-            FindGameManager();
+            if (m_gameMgr == null)
+            {
+                FindGameManager();
+                HUD_Initialize();
+            }
         }
 
         public override void Destroy()
