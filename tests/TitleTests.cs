@@ -275,7 +275,7 @@ namespace SA2.Tests
         [Theory]
         [InlineData(0.3f, 0.9f, "StageLoading")]
         [InlineData(0.7f, 0.7f, "StageLoading")]
-        [InlineData(0.9f, 0.3f, "cleanup")]
+        [InlineData(0.9f, 0.3f, "Title")]
         public void The_stick_moves_down_the_menu_only_within_60_degrees_of_down(float right, float down, string scene)
         {
             Host.Fresh();

@@ -366,6 +366,11 @@ namespace SA2
                 {
                     // m_indxMenu stays within 0 to childCount-1 through MenuUp and MenuDown, so it
                     // indexes the three actions when the grid has three children.
+                    // Continue stays unavailable without a save, as it is for the pointer.
+                    if (m_indxMenu == 0 && !SaveDataMgr.ExistUserData("CurQuestIndex"))
+                    {
+                        return;
+                    }
                     m_listMenuAction[m_indxMenu]();
                 }
             }
