@@ -55,7 +55,8 @@ namespace SA2 {
 			states["Base Layer.Attack.Attack_01_4"]
 				.Start(OnTransitionIn)
 				.After(0.49f, QuickEvade)
-				.After(0.49f, QuickGuard);
+				.After(0.49f, QuickGuard)
+				.TransitionOut(OnTransitionOut);
 
 			states["Base Layer.Attack.Attack_01_5"]
 				.Start(OnTransitionIn)
