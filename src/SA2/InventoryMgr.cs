@@ -489,6 +489,8 @@ namespace SA2
                 InventoryData temp = FindItem(list[i].Index);
                 if (temp != null)
                 {
+                    if (total == 0 && temp.item_count > 0)
+                        m_potionIndex = list[i].Index;
                     total += temp.item_count;
                 }
             }
