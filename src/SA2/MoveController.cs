@@ -657,7 +657,7 @@ namespace SA2
 						}
 
 						// 타겟이 내 앞에 있는가
-						float next_dot = Vector3.Dot(cachedTransform.forward, target.position - cachedTransform.position);
+						float next_dot = Vector3.Dot(cachedTransform.forward, (target.position - cachedTransform.position).normalized);
 						if (next_dot <= backAttackCos)
 						{
 							continue;
