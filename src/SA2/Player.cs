@@ -633,6 +633,17 @@ namespace SA2
                 Memoryshard = value;
                 SaveDataMgr.WriteUserData("UserMemoryshard", Memoryshard);
             }
+
+            if (SaveDataMgr.LoadUserData("UserBossSoul", out value))
+            {
+                BossSoul = value;
+            }
+            else
+            {
+                value = 0;
+                BossSoul = value;
+                SaveDataMgr.WriteUserData("UserBossSoul", BossSoul);
+            }
         }
 
         public void WriteCurrency()
