@@ -489,6 +489,7 @@ namespace SA2
 				float power = 0.5f;
 				float powerInv = 1f - power;
 
+				runAniTo = Vector2.zero;
 				if (forward > power) // go forward
 				{
 					runAniTo.y = 1;
@@ -506,8 +507,7 @@ namespace SA2
 				{
 					runAniTo.x = 1;
 				}
-				// runAniTo is never zeroed in the aiming branch, so an axis set earlier can
-				// survive, and normalising then mixes both axes.
+				// runAniTo is zeroed before classifying, so only one axis is set here.
 				runAniTo.Normalize();
 
 				MoveTo(vel * owner.CurWalkSpeed * ratio_aim);
@@ -884,6 +884,7 @@ namespace SA2
 				{
 					return false;
 				}
+				return true;
 			}
 			else if (state.fullPathHash == defense3_State)
 			{
@@ -891,6 +892,7 @@ namespace SA2
 				{
 					return false;
 				}
+				return true;
 			}
 			else if (state.fullPathHash == defense4_State)
 			{
