@@ -103,6 +103,7 @@ namespace SA2
                 {
                     weaponindex = trial.GetTrialWeapon();
                 }
+                weapon = weaponindex;
                 weapondata.item_index = weaponindex;
                 InventoryData headdata = new InventoryData();
                 headdata.item_index = head;
