@@ -42,6 +42,7 @@ namespace SA2
                     front.Normalize();
                     front.x = this.cachedTransform.forward.x;
                     front.z = this.cachedTransform.forward.z;
+                    front.Normalize();
                 }
                 destination = this.cachedTransform.position + (front * action_data.Distance);
                 this.cachedTransform.forward = front;
