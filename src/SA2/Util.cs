@@ -136,10 +136,8 @@ namespace SA2
                 return true;
             }
 
-            int div = 10000 / (int)probability;
-
             int ra = Random.Range(0, 10000);
-            if (ra % div == 0)
+            if (ra < probability)
             {
                 return true;
             }
@@ -326,7 +324,7 @@ namespace SA2
                         float max_distance = distance * 1.5f;
 
                         // to check navmesh. walkable
-                        if (UnityEngine.AI.NavMesh.CalculatePath(center, to, mask_a, navPath) && GetNavPathDistance(navPath) < max_distance)
+                        if (UnityEngine.AI.NavMesh.CalculatePath(center, to, mask_a, navPath) && GetNavPathDistance(navPath) >= 0 && GetNavPathDistance(navPath) < max_distance)
                         {
                             result.Add(to);
                         }
