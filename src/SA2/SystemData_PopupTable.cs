@@ -36,11 +36,11 @@ namespace SA2
 				Row row = new Row();
 				// Type stays raw text, and nothing here checks it against PopupType.
 				row.Type = grid[i][0];
-				// Convert.ToSingle reads with the current culture, so "0.5" may fail or be misread
-				// where the decimal separator is a comma. An empty cell becomes 0.
-				row.Delay = !string.IsNullOrEmpty(grid[i][1]) ? Convert.ToSingle(grid[i][1]) : 0;
-				row.Duration = !string.IsNullOrEmpty(grid[i][2]) ? Convert.ToSingle(grid[i][2]) : 0;
-				row.Fade = !string.IsNullOrEmpty(grid[i][3]) ? Convert.ToSingle(grid[i][3]) : 0;
+				// Read with the invariant culture, so "0.5" reads the same where the decimal separator
+				// is a comma. An empty cell becomes 0.
+				row.Delay = !string.IsNullOrEmpty(grid[i][1]) ? Convert.ToSingle(grid[i][1], System.Globalization.CultureInfo.InvariantCulture) : 0;
+				row.Duration = !string.IsNullOrEmpty(grid[i][2]) ? Convert.ToSingle(grid[i][2], System.Globalization.CultureInfo.InvariantCulture) : 0;
+				row.Fade = !string.IsNullOrEmpty(grid[i][3]) ? Convert.ToSingle(grid[i][3], System.Globalization.CultureInfo.InvariantCulture) : 0;
 				rowList.Add(row);
 			}
 			isLoaded = true;
