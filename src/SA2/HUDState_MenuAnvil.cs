@@ -346,7 +346,7 @@ namespace SA2
 			{
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 			}
 		}
@@ -363,7 +363,7 @@ namespace SA2
 				m_hudMng.PrevState();
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				((HudMainMenuMng)m_hudMng).m_gameMgr.m_fsmAnim.SendEvent("Event_Out");
 				m_hudMng.PrevState();
@@ -391,7 +391,7 @@ namespace SA2
 				LeftMenu();
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				LeftMenu();
 			}
@@ -417,7 +417,7 @@ namespace SA2
 				RightMenu();
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				RightMenu();
 			}
@@ -447,7 +447,7 @@ namespace SA2
 				NextTab();
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				NextTab();
 			}
@@ -524,7 +524,7 @@ namespace SA2
 				OpenConfirm();
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				OpenConfirm();
 			}
@@ -554,7 +554,7 @@ namespace SA2
 			{
 			}
 			HUDEventControl hUDEventControl = args as HUDEventControl;
-			if ((UnityEngine.Object)hUDEventControl != (UnityEngine.Object)null)
+			if (hUDEventControl != null)
 			{
 				int selIndx = (int)hUDEventControl.data;
 				SelectItem(selIndx);
