@@ -618,8 +618,7 @@ namespace SA2
             }
             else
             {
-                value = 0;
-                Coin = value;
+                Coin = defaultGoldCount;
                 SaveDataMgr.WriteUserData("keyUserCoin", Coin);
             }
 
@@ -629,8 +628,7 @@ namespace SA2
             }
             else
             {
-                value = 0;
-                Memoryshard = value;
+                Memoryshard = defaultMemoryshardCount;
                 SaveDataMgr.WriteUserData("UserMemoryshard", Memoryshard);
             }
 
@@ -640,8 +638,7 @@ namespace SA2
             }
             else
             {
-                value = 0;
-                BossSoul = value;
+                BossSoul = 0;
                 SaveDataMgr.WriteUserData("UserBossSoul", BossSoul);
             }
         }
