@@ -324,9 +324,14 @@ namespace SA2
                         float max_distance = distance * 1.5f;
 
                         // to check navmesh. walkable
-                        if (UnityEngine.AI.NavMesh.CalculatePath(center, to, mask_a, navPath) && GetNavPathDistance(navPath) >= 0 && GetNavPathDistance(navPath) < max_distance)
+                        if (UnityEngine.AI.NavMesh.CalculatePath(center, to, mask_a, navPath))
                         {
-                            result.Add(to);
+                            // An incomplete path measures -1.
+                            float path_distance = GetNavPathDistance(navPath);
+                            if (path_distance >= 0 && path_distance < max_distance)
+                            {
+                                result.Add(to);
+                            }
                         }
                     }
                 }
