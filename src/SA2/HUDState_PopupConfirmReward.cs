@@ -124,8 +124,6 @@ namespace SA2
 
             Player.Instance.SaveData();
 
-            m_hudMng.PrevState();
-
             ((HudMainMenuMng)m_hudMng).SetCurrency(Player.Instance.Coin, Player.Instance.Memoryshard);
         }
 
